@@ -1,0 +1,175 @@
+using System;
+using System.Data;
+using System.Data.OleDb;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.HtmlControls;
+
+namespace SeldeNo.admin
+{
+	public class member : System.Web.UI.Page
+	{
+		protected System.Web.UI.WebControls.Repeater InfoList;
+		protected System.Web.UI.WebControls.HyperLink lnkFirst;
+		protected System.Web.UI.WebControls.HyperLink lnkPrev;
+		protected System.Web.UI.WebControls.HyperLink lnkAll;
+		protected System.Web.UI.WebControls.HyperLink lnkNext;
+		protected System.Web.UI.WebControls.HyperLink lnkLast;
+		protected System.Web.UI.WebControls.Label RCount;
+		protected System.Web.UI.WebControls.Label lblPageCount;
+
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+			if(Session["Manager"]==null)
+			{
+				Response.Redirect("login.aspx");
+				Response.End();
+			}
+			string act=Request["act"];
+			if(act=="search")
+				RepeaterSechBind();
+			else
+				RepeaterDataBind();
+		}
+
+		private void RepeaterDataBind() 
+		{
+			string StrConn=SeldeNo.NtConn.GetConnString();
+			OleDbConnection myConnection=new OleDbConnection();
+			myConnection.ConnectionString=StrConn;
+			
+			string strSql="select * from Nt_Member order by Id desc";
+			
+			OleDbDataAdapter myCommand=new OleDbDataAdapter(strSql,myConnection);
+			DataSet ds=new DataSet();
+			myCommand.Fill(ds);
+
+			//创建  PagedDataSource 对象
+			PagedDataSource pds = new PagedDataSource();
+			pds.DataSource=ds.Tables[0].DefaultView;
+			pds.AllowPaging=true;//告诉PagedDataSource需要进行分页
+			pds.PageSize=16;//每页显示16条
+			//取得显示的当前页
+			int curpage;
+			if(Request.QueryString["p"]!=null)
+				curpage=Convert.ToInt32(Request.QueryString["p"]);
+			else 
+				curpage=1;
+			pds.CurrentPageIndex=curpage-1;
+			
+			lblPageCount.Text = pds.PageCount.ToString();
+			RCount.Text=pds.DataSourceCount.ToString();
+
+			int TotalPagenum=int.Parse(curpage.ToString()); //得到当前页码
+			int n=int.Parse(pds.PageCount.ToString());//得到总页数
+			
+			for(int i=TotalPagenum-4;i<=TotalPagenum+4;i++) 
+			{
+				if(i<1) lnkAll.Text="";
+				else if(i>n) lnkAll.Text=lnkAll.Text;
+				else if(i==TotalPagenum) lnkAll.Text+=" <span class=thisPage>"+i.ToString()+"</span> ";
+				else lnkAll.Text+=" <a href=member.aspx?p="+i.ToString()+">"+i.ToString()+"</a> ";
+			}
+
+			if(!pds.IsFirstPage)
+			{
+				lnkPrev.NavigateUrl="member.aspx?p="+Convert.ToInt32(curpage-1);
+				lnkFirst.NavigateUrl="member.aspx?p=1";
+			}
+
+			if(!pds.IsLastPage) 
+			{
+				lnkNext.NavigateUrl="member.aspx?p="+Convert.ToInt32(curpage+1);
+				lnkLast.NavigateUrl="member.aspx?p="+pds.PageCount;
+			}
+
+			InfoList.DataSource=pds;
+			InfoList.DataBind();
+		}
+		private void RepeaterSechBind() 
+		{
+			string st=Request["st"];
+			string kwd=Request["kwd"];
+			string stParam=Server.UrlEncode(st);
+			string kwdParam=Server.UrlEncode(kwd);
+			if(kwd==null)
+			{
+				Response.Redirect("member.aspx");
+				Response.End();
+			}
+			string StrConn=SeldeNo.NtConn.GetConnString();
+			OleDbConnection myConnection=new OleDbConnection();
+			myConnection.ConnectionString=StrConn;
+			
+			string strSql="select * from Nt_Member where ["+st.Replace("]","")+"] like ? order by Id desc";
+			
+			OleDbDataAdapter myCommand=new OleDbDataAdapter(strSql,myConnection);
+			myCommand.SelectCommand.Parameters.AddWithValue("?","%"+kwd+"%");
+			DataSet ds=new DataSet();
+			myCommand.Fill(ds);
+
+			//创建  PagedDataSource 对象
+			PagedDataSource pds = new PagedDataSource();
+			pds.DataSource=ds.Tables[0].DefaultView;
+			pds.AllowPaging=true;//告诉PagedDataSource需要进行分页
+			pds.PageSize=16;//每页显示16条
+			//取得显示的当前页
+			int curpage;
+			if(Request.QueryString["p"]!=null)
+				curpage=Convert.ToInt32(Request.QueryString["p"]);
+			else 
+				curpage=1;
+			pds.CurrentPageIndex=curpage-1;
+			
+			lblPageCount.Text = pds.PageCount.ToString();
+			RCount.Text=pds.DataSourceCount.ToString();
+
+			int TotalPagenum=int.Parse(curpage.ToString()); //得到当前页码
+			int n=int.Parse(pds.PageCount.ToString());//得到总页数
+			
+			for(int i=TotalPagenum-4;i<=TotalPagenum+4;i++) 
+			{
+				if(i<1) lnkAll.Text="";
+				else if(i>n) lnkAll.Text=lnkAll.Text;
+				else if(i==TotalPagenum) lnkAll.Text+=" <span class=thisPage>"+i.ToString()+"</span> ";
+				else lnkAll.Text+=" <a href=member.aspx?act=search&st="+stParam+"&kwd="+kwdParam+"&p="+i.ToString()+">"+i.ToString()+"</a> ";
+			}
+
+			if(!pds.IsFirstPage)
+			{
+				lnkPrev.NavigateUrl="member.aspx?act=search&st="+stParam+"&kwd="+kwdParam+"&p="+Convert.ToInt32(curpage-1);
+				lnkFirst.NavigateUrl="member.aspx?act=search&st="+stParam+"&kwd="+kwdParam+"&p=1";
+			}
+
+			if(!pds.IsLastPage) 
+			{
+				lnkNext.NavigateUrl="member.aspx?act=search&st="+stParam+"&kwd="+kwdParam+"&p="+Convert.ToInt32(curpage+1);
+				lnkLast.NavigateUrl="member.aspx?act=search&st="+stParam+"&kwd="+kwdParam+"&p="+pds.PageCount;
+			}
+
+			InfoList.DataSource=pds;
+			InfoList.DataBind();
+		}
+
+		#region Web 窗体设计器生成的代码
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: 该调用是 ASP.NET Web 窗体设计器所必需的。
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		/// 设计器支持所需的方法 - 不要使用代码编辑器修改
+		/// 此方法的内容。
+		/// </summary>
+		private void InitializeComponent()
+		{    
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,95 @@
+using System;
+using System.IO;
+using System.Web;
+using System.Web.SessionState;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.HtmlControls;
+
+namespace SeldeNo.admin
+{
+	public class setup : System.Web.UI.Page
+	{
+		protected System.Web.UI.WebControls.Button Button1;
+		protected System.Web.UI.WebControls.Literal Literal1;
+		protected System.Web.UI.WebControls.TextBox TextBox1;
+
+
+
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+			if(Session["Manager"] == null)
+			{
+				Response.Redirect("login.aspx");
+				Response.End();
+			}
+			if((!Page.IsPostBack))
+			{
+				
+				string t= Request["t"];
+				switch(t)
+				{
+					case "setup":
+						Literal1.Text = "TopNum=首页显示信息条数 PageNum=列表页每页显示信息条数 FreeAdsNum=免费推广条数 RegPoint=注册赠送积分<br>&nbsp;&nbsp;InfoSh=信息是否审核 ReviewSh=回复留言是否审核 GuestPost=游客是否可以发布信息 1为是0为否";					
+						break;
+					case "link":
+						Literal1.Text = "注意每行一个 网站名称和网址请用=分割 例如：示例网站=http://www.site.example";
+						break;
+					case "city":
+						Literal1.Text = "注意每行一个 记得换行哦";
+						break;
+					case "ip":
+						Literal1.Text = "注意每行一个 禁止IP段请用*表示 如 255.255.255.*";
+						break;
+					case "word":
+						Literal1.Text = "注意每行一个 记得换行哦";
+						break;
+				}
+				if(IsInFolder("../config/", t + ".config"))
+				{
+					TextBox1.Text = NtToHtml.ReadTemplate("../config/" + t + ".config",System.Text.Encoding.GetEncoding("gb2312"));
+				}
+			}
+		}
+
+		private bool IsInFolder(string baseDir, string name)
+		{
+			if(name == null) return false;
+			string root = Path.GetFullPath(Server.MapPath(baseDir));
+			if(!root.EndsWith(Path.DirectorySeparatorChar.ToString()))
+				root += Path.DirectorySeparatorChar;
+			string full = Path.GetFullPath(Path.Combine(root, name));
+			return full.StartsWith(root, StringComparison.OrdinalIgnoreCase) && full.Length > root.Length;
+		}
+
+		#region Web 窗体设计器生成的代码
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: 该调用是 ASP.NET Web 窗体设计器所必需的。
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		/// 设计器支持所需的方法 - 不要使用代码编辑器修改
+		/// 此方法的内容。
+		/// </summary>
+		private void InitializeComponent()
+		{    
+			this.Button1.Click += new System.EventHandler(this.Button1_Click);
+			this.Load += new System.EventHandler(this.Page_Load);
+
+		}
+		#endregion
+
+		private void Button1_Click(object sender, System.EventArgs e)
+		{
+			string t= Request["t"];
+			if(!IsInFolder("../config/", t + ".config")) return;
+			string p=NtToHtml.CreateHtml(TextBox1.Text,"../config/",t + ".config",System.Text.Encoding.GetEncoding("gb2312"));
+			Literal1.Text = "<font color=red>恭喜您，修改成功！</font>";
+		}
+	}
+}
