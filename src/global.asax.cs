@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Web;
 using System.Web.SessionState;
+using System.Text.RegularExpressions;
 
 namespace SeldeNo
 {
@@ -26,7 +27,22 @@ namespace SeldeNo
 
 		protected void Application_BeginRequest(Object sender, EventArgs e)
 		{
-
+			//静态地址重写到 aspx 目录下的页面，保留查询字符串
+			string path = Request.Path;
+			string target = null;
+			Match m;
+			if (path == "/" || path.ToLower() == "/index.aspx")
+				target = "/aspx/index.aspx";
+			else if ((m = Regex.Match(path, @"^/(post|add|search|tour)\.aspx$", RegexOptions.IgnoreCase)).Success)
+				target = "/aspx/" + m.Groups[1].Value + ".aspx";
+			else if ((m = Regex.Match(path, @"^/(show|view|look)-(\d+)\.aspx$", RegexOptions.IgnoreCase)).Success)
+				target = "/aspx/" + m.Groups[1].Value + ".aspx?Id=" + m.Groups[2].Value;
+			else if ((m = Regex.Match(path, @"^/(class|shop)-(\d+)-(\d+)\.aspx$", RegexOptions.IgnoreCase)).Success)
+				target = "/aspx/" + m.Groups[1].Value + ".aspx?t=" + m.Groups[2].Value + "&p=" + m.Groups[3].Value;
+			if (target == null) return;
+			string query = Request.Url.Query.TrimStart('?');
+			if (query != "") target += (target.IndexOf('?') == -1 ? "?" : "&") + query;
+			Context.RewritePath(target);
 		}
 
 		protected void Application_EndRequest(Object sender, EventArgs e)

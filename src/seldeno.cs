@@ -4,6 +4,8 @@ using System.Configuration;
 using System.Data.OleDb;
 using System.Text.RegularExpressions;
 
+namespace SeldeNo
+{
 /// <summary>
 /// NtConn 的摘要说明
 /// </summary>
@@ -39,8 +41,6 @@ public class NtConn
 }
 
 
-namespace SeldeNo
-{
     /// <summary>
     /// NtPublic 的摘要说明
     /// </summary>

@@ -1,0 +1,1 @@
+<%@ Application Inherits="SeldeNo.Global" Language="C#" %>

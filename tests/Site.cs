@@ -1,0 +1,173 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Microsoft.Data.Sqlite;
+using Xunit;
+
+namespace SeldeNo.Tests
+{
+    // Starts the site as start.sh does, on a copy of src/ with fresh databases and a free port.
+    // The copy also gets tests/site/sessioncode.aspx, which shows the captcha's digits.
+    public sealed class Site : IDisposable
+    {
+        public readonly string Root;
+        public readonly string Url;
+        readonly Process server;
+
+        public Site()
+        {
+            string repo = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(repo, "SeldeNo.csproj"))) repo = Path.GetDirectoryName(repo);
+            Root = Path.Combine(Path.GetTempPath(), "seldeno-" + Guid.NewGuid().ToString("N"));
+            Copy(Path.Combine(repo, "src"), Root);
+            foreach (string f in Directory.GetFiles(Path.Combine(repo, "tests", "site"))) File.Copy(f, Path.Combine(Root, Path.GetFileName(f)));
+            foreach (string db in Directory.GetFiles(Path.Combine(Root, "App_Data"), "*.db")) File.Delete(db);
+
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            Url = "http://127.0.0.1:" + port + "/";
+
+            ProcessStartInfo start = new ProcessStartInfo("bash", new[] { Path.Combine(repo, "start.sh"), port.ToString(), Root });
+            start.Environment["SKIP_BUILD"] = "1";
+            start.RedirectStandardOutput = true;
+            start.RedirectStandardError = true;
+            server = Process.Start(start);
+            server.OutputDataReceived += (s, e) => { };
+            server.ErrorDataReceived += (s, e) => { };
+            server.BeginOutputReadLine();
+            server.BeginErrorReadLine();
+
+            Browser b = new Browser(this);
+            for (int i = 0; ; i++)
+            {
+                try { if (b.Get("index.aspx").Contains("</html>")) break; } catch (Exception) { if (i > 120) throw; }
+                Thread.Sleep(500);
+            }
+        }
+
+        static void Copy(string from, string to)
+        {
+            Directory.CreateDirectory(to);
+            foreach (string f in Directory.GetFiles(from)) File.Copy(f, Path.Combine(to, Path.GetFileName(f)));
+            foreach (string d in Directory.GetDirectories(from))
+                if (Path.GetFileName(d) != "upload" && Path.GetFileName(d) != "obj") Copy(d, Path.Combine(to, Path.GetFileName(d)));
+        }
+
+        SqliteConnection Open(string db)
+        {
+            SqliteConnection c = new SqliteConnection("Data Source=" + Path.Combine(Root, "App_Data", db + ".db") + ";Default Timeout=10");
+            c.Open();
+            return c;
+        }
+
+        // Inserts a row; values are given as column, value pairs. Returns its Id.
+        public int Insert(string table, params object[] pairs) { return InsertInto("main", table, pairs); }
+
+        public int InsertInto(string db, string table, params object[] pairs)
+        {
+            using (SqliteConnection c = Open(db))
+            {
+                SqliteCommand cmd = c.CreateCommand();
+                List<string> cols = new List<string>();
+                for (int i = 0; i < pairs.Length; i += 2)
+                {
+                    cols.Add((string)pairs[i]);
+                    cmd.Parameters.AddWithValue("$p" + i, pairs[i + 1]);
+                }
+                cmd.CommandText = "insert into " + table + " (" + string.Join(",", cols) + ") values ("
+                    + string.Join(",", Enumerable.Range(0, cols.Count).Select(i => "$p" + (2 * i))) + "); select last_insert_rowid()";
+                return Convert.ToInt32(cmd.ExecuteScalar());
+            }
+        }
+
+        // Reads one value; parameters are bound to $1, $2, ...
+        public object Scalar(string sql, params object[] values) { return ScalarIn("main", sql, values); }
+
+        public object ScalarIn(string db, string sql, params object[] values)
+        {
+            using (SqliteConnection c = Open(db))
+            {
+                SqliteCommand cmd = c.CreateCommand();
+                cmd.CommandText = sql;
+                for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("$" + (i + 1), values[i]);
+                return cmd.ExecuteScalar();
+            }
+        }
+
+        public void Config(string name, params string[] lines)
+        {
+            File.WriteAllText(Path.Combine(Root, "config", name), string.Join("\r\n", lines), System.Text.CodePagesEncodingProvider.Instance.GetEncoding("gb2312"));
+        }
+
+        public void Dispose()
+        {
+            Process.Start("kill", new[] { "-TERM", server.Id.ToString() }).WaitForExit();
+            server.WaitForExit(20000);
+            try { Directory.Delete(Root, true); } catch (IOException) { }
+        }
+    }
+
+    [CollectionDefinition("site")]
+    public class SiteCollection : ICollectionFixture<Site> { }
+
+    // A visitor with its own cookies, as a browser is.
+    public sealed class Browser
+    {
+        readonly Site site;
+        public readonly CookieContainer Cookies = new CookieContainer();
+        readonly HttpClient client;
+        public HttpResponseMessage Last;
+
+        public Browser(Site site)
+        {
+            this.site = site;
+            client = new HttpClient(new HttpClientHandler { CookieContainer = Cookies, AllowAutoRedirect = true }) { BaseAddress = new Uri(site.Url) };
+        }
+
+        public string Get(string path) { return Read(client.GetAsync(path).Result); }
+
+        public string Post(string path, params string[] pairs)
+        {
+            List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
+            for (int i = 0; i < pairs.Length; i += 2) fields.Add(new KeyValuePair<string, string>(pairs[i], pairs[i + 1]));
+            return Read(client.PostAsync(path, new FormUrlEncodedContent(fields)).Result);
+        }
+
+        public string Send(string path, HttpContent content) { return Read(client.PostAsync(path, content).Result); }
+
+        // A Web Forms postback: the page's hidden fields, then the given ones.
+        public string PostBack(string path, params string[] pairs)
+        {
+            string page = Get(path);
+            List<string> all = new List<string>();
+            foreach (Match m in Regex.Matches(page, "<input[^>]*type=\"hidden\"[^>]*name=\"(__[A-Z]+)\"[^>]*value=\"([^\"]*)\""))
+                all.AddRange(new[] { m.Groups[1].Value, WebUtility.HtmlDecode(m.Groups[2].Value) });
+            all.AddRange(pairs);
+            return Post(path, all.ToArray());
+        }
+
+        // Loads the captcha image as a form does, and reads the digits it stored in the session.
+        public string Captcha(string folder = "")
+        {
+            client.GetByteArrayAsync(folder + "checkcode.aspx").Wait();
+            return Get("sessioncode.aspx").Trim();
+        }
+
+        string Read(HttpResponseMessage r)
+        {
+            Last = r;
+            return r.Content.ReadAsStringAsync().Result;
+        }
+
+        public string Path { get { return Last.RequestMessage.RequestUri.AbsolutePath; } }
+    }
+}
