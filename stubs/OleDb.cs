@@ -129,34 +129,59 @@ namespace System.Data.OleDb
         }
     }
 
+    // Reads every row at once, so that no statement stays open on the file: a page that redirects
+    // in the middle of a read never closes its connection, and an open read would lock out writers.
     public class OleDbDataReader : IDisposable
     {
-        readonly SqliteDataReader inner;
+        readonly List<string> names = new List<string>();
+        readonly List<object[]> rows = new List<object[]>();
+        int current = -1;
 
-        internal OleDbDataReader(SqliteDataReader reader) { inner = reader; }
-
-        public int FieldCount { get { return inner.FieldCount; } }
-        public bool Read() { return inner.Read(); }
-        public void Close() { inner.Close(); }
-        public void Dispose() { Close(); }
-        public string GetName(int i) { return inner.GetName(i); }
-        public object this[int i] { get { return GetValue(i); } }
-        public object this[string name] { get { return GetValue(inner.GetOrdinal(name)); } }
-
-        public object GetValue(int i)
+        internal OleDbDataReader(SqliteDataReader reader)
         {
-            if (inner.IsDBNull(i)) return DBNull.Value;
-            string type = (inner.GetDataTypeName(i) ?? "").ToUpperInvariant();
+            using (reader)
+            {
+                for (int i = 0; i < reader.FieldCount; i++) names.Add(reader.GetName(i));
+                while (reader.Read())
+                {
+                    object[] row = new object[names.Count];
+                    for (int i = 0; i < row.Length; i++) row[i] = ToJet(reader, i);
+                    rows.Add(row);
+                }
+            }
+        }
+
+        public int FieldCount { get { return names.Count; } }
+        public bool Read() { return ++current < rows.Count; }
+        public void Close() { }
+        public void Dispose() { }
+        public string GetName(int i) { return names[i]; }
+        public object this[int i] { get { return rows[current][i]; } }
+
+        public object this[string name]
+        {
+            get
+            {
+                int i = names.FindIndex(n => string.Equals(n, name, StringComparison.OrdinalIgnoreCase));
+                if (i < 0) throw new IndexOutOfRangeException(name);
+                return rows[current][i];
+            }
+        }
+
+        static object ToJet(SqliteDataReader reader, int i)
+        {
+            if (reader.IsDBNull(i)) return DBNull.Value;
+            string type = (reader.GetDataTypeName(i) ?? "").ToUpperInvariant();
             if (type.StartsWith("DATE"))
             {
-                string s = inner.GetString(i);
+                string s = reader.GetString(i);
                 DateTime d;
                 if (DateTime.TryParse(s, CultureInfo.InvariantCulture, DateTimeStyles.None, out d)
                     || DateTime.TryParse(s, CultureInfo.CurrentCulture, DateTimeStyles.None, out d))
                     return d;
                 return s;
             }
-            object value = inner.GetValue(i);
+            object value = reader.GetValue(i);
             if (value is long && (long)value >= int.MinValue && (long)value <= int.MaxValue)
                 return (int)(long)value;
             return value;

@@ -11,7 +11,7 @@ namespace SeldeNo.Tests
         [Fact]
         public void HomePageShowsInfosShopsAdsAndLinks()
         {
-            int tj = site.Insert("Nt_Info", "Title", "HomeRecommended", "ShTF", 1, "TjTF", 1, "Digs", 50);
+            int tj = site.Insert("Nt_Info", "Title", "HomeRecommended", "ShTF", 1, "TjTF", 1, "Digs", 100000);
             int fresh = site.Insert("Nt_Info", "Title", "HomeNewest", "ShTF", 1, "Digs", 2);
             site.Insert("Nt_Info", "Title", "HomeWaiting", "ShTF", 0, "TjTF", 1);
             int shop = site.Insert("Nt_Shop", "Title", "HomeShop", "ShTF", 1, "TjTF", 1, "PicPath", "images/nopic.gif", "Address", "HomeStreet");
@@ -23,7 +23,7 @@ namespace SeldeNo.Tests
             Assert.Equal(b.Get(""), b.Get("index.aspx"));
             string page = b.Get("");
             Assert.Matches("id=\"TjInfo\"><li><a href='show-" + tj + ".aspx'", page);
-            Assert.Matches("id=\"HotInfo\"><li><a href=show-" + tj + ".aspx target=_blank>HomeRecommended</a> 指数：50", page);
+            Assert.Matches("id=\"HotInfo\"><li><a href=show-" + tj + ".aspx target=_blank>HomeRecommended</a> 指数：100000", page);
             Assert.Matches("id=\"NewInfo\"><li><a href=show-" + fresh + ".aspx target=_blank>HomeNewest", page);
             Assert.Matches("id=\"TjShop\"><li><a href='view-" + shop + ".aspx'", page);
             Assert.Matches("id=\"NewShop\"><li><a href='view-" + shop + ".aspx' target=_blank><img src='images/nopic.gif'/>HomeShop</a><br>HomeStreet", page);

@@ -27,7 +27,7 @@ namespace SeldeNo.Tests
             while (!File.Exists(Path.Combine(repo, "SeldeNo.csproj"))) repo = Path.GetDirectoryName(repo);
             Root = Path.Combine(Path.GetTempPath(), "seldeno-" + Guid.NewGuid().ToString("N"));
             Copy(Path.Combine(repo, "src"), Root);
-            foreach (string f in Directory.GetFiles(Path.Combine(repo, "tests", "site"))) File.Copy(f, Path.Combine(Root, Path.GetFileName(f)));
+            foreach (string f in Directory.GetFiles(Path.Combine(repo, "tests", "site"))) File.Copy(f, Path.Combine(Root, Path.GetFileName(f)), true);
             foreach (string db in Directory.GetFiles(Path.Combine(Root, "App_Data"), "*.db")) File.Delete(db);
 
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
@@ -153,6 +153,23 @@ namespace SeldeNo.Tests
                 all.AddRange(new[] { m.Groups[1].Value, WebUtility.HtmlDecode(m.Groups[2].Value) });
             all.AddRange(pairs);
             return Post(path, all.ToArray());
+        }
+
+        public void SignInAs(string member, int id = 0)
+        {
+            Cookies.Add(new Uri(site.Url), new Cookie("NtMember", member));
+            Cookies.Add(new Uri(site.Url), new Cookie("NtMemID", id.ToString()));
+        }
+
+        // A postback of a form with a file input: the page's hidden fields, the file, then the given fields.
+        public string Upload(string path, string fileField, string fileName, byte[] file, params string[] pairs)
+        {
+            MultipartFormDataContent content = new MultipartFormDataContent();
+            foreach (Match m in Regex.Matches(Get(path), "<input[^>]*type=\"hidden\"[^>]*name=\"(__[A-Z]+)\"[^>]*value=\"([^\"]*)\""))
+                content.Add(new StringContent(WebUtility.HtmlDecode(m.Groups[2].Value)), m.Groups[1].Value);
+            if (file != null) content.Add(new ByteArrayContent(file), fileField, fileName);
+            for (int i = 0; i < pairs.Length; i += 2) content.Add(new StringContent(pairs[i + 1]), pairs[i]);
+            return Send(path, content);
         }
 
         // Loads the captcha image as a form does, and reads the digits it stored in the session.

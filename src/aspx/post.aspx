@@ -1,0 +1,2 @@
+<%@ Page Language="C#" AutoEventWireup="false" Inherits="SeldeNo.post" %>
+<asp:Literal id="LiteralInfo" runat="server" />
