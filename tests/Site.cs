@@ -103,6 +103,13 @@ namespace SeldeNo.Tests
             }
         }
 
+        // The site's password hash: MD5, its first fifteen bytes in hex.
+        public static string Hash(string password)
+        {
+            byte[] md5 = System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(password));
+            return string.Concat(md5.Take(15).Select(x => x.ToString("x2")));
+        }
+
         public void Config(string name, params string[] lines)
         {
             File.WriteAllText(Path.Combine(Root, "config", name), string.Join("\r\n", lines), System.Text.CodePagesEncodingProvider.Instance.GetEncoding("gb2312"));
@@ -127,10 +134,10 @@ namespace SeldeNo.Tests
         readonly HttpClient client;
         public HttpResponseMessage Last;
 
-        public Browser(Site site)
+        public Browser(Site site, bool followRedirects = true)
         {
             this.site = site;
-            client = new HttpClient(new HttpClientHandler { CookieContainer = Cookies, AllowAutoRedirect = true }) { BaseAddress = new Uri(site.Url) };
+            client = new HttpClient(new HttpClientHandler { CookieContainer = Cookies, AllowAutoRedirect = followRedirects }) { BaseAddress = new Uri(site.Url) };
         }
 
         public string Get(string path) { return Read(client.GetAsync(path).Result); }
@@ -173,15 +180,17 @@ namespace SeldeNo.Tests
         }
 
         // Loads the captcha image as a form does, and reads the digits it stored in the session.
-        public string Captcha(string folder = "")
+        public string Captcha()
         {
-            client.GetByteArrayAsync(folder + "checkcode.aspx").Wait();
+            client.GetByteArrayAsync("checkcode.aspx").Wait();
             return Get("sessioncode.aspx").Trim();
         }
 
+        // Each request names the page before it as its referrer, as following a link does.
         string Read(HttpResponseMessage r)
         {
             Last = r;
+            client.DefaultRequestHeaders.Referrer = r.RequestMessage.RequestUri;
             return r.Content.ReadAsStringAsync().Result;
         }
 

@@ -44,7 +44,7 @@ namespace SeldeNo.user
 			Mycmd.Connection.Close();
 			if(UserInfo!="")
 			{
-				RepeaterDataBind(UserInfo);
+				RepeaterDataBind(UserInfo.TrimEnd(','));
 			}
 		}
 		

@@ -41,7 +41,7 @@ namespace SeldeNo.user
 			myCommand.Connection.Close();
 			if (sPs != "")
 			{
-				RepeaterDataBind (sPs);
+				RepeaterDataBind (sPs.TrimEnd(','));
 			}
 		}
 		private void RepeaterDataBind(string UserInfo)
