@@ -152,14 +152,34 @@ namespace SeldeNo.Tests
         public string Send(string path, HttpContent content) { return Read(client.PostAsync(path, content).Result); }
 
         // A Web Forms postback: the page's hidden fields, then the given ones.
-        public string PostBack(string path, params string[] pairs)
+        public string PostBack(string path, params string[] pairs) { return PostForm(path, Get(path), pairs); }
+
+        // A postback from a page already shown (its html), as a browser posts the form it shows.
+        public string PostForm(string path, string page, params string[] pairs)
         {
-            string page = Get(path);
             List<string> all = new List<string>();
             foreach (Match m in Regex.Matches(page, "<input[^>]*type=\"hidden\"[^>]*name=\"(__[A-Z]+)\"[^>]*value=\"([^\"]*)\""))
-                all.AddRange(new[] { m.Groups[1].Value, WebUtility.HtmlDecode(m.Groups[2].Value) });
+                if (Array.IndexOf(pairs, m.Groups[1].Value) < 0) all.AddRange(new[] { m.Groups[1].Value, WebUtility.HtmlDecode(m.Groups[2].Value) });
             all.AddRange(pairs);
             return Post(path, all.ToArray());
+        }
+
+        // The target of a link that posts back (javascript:__doPostBack), in the table row that holds the text.
+        public static string EventTarget(string page, string rowText, string linkText)
+        {
+            foreach (string row in page.Split("<tr"))
+                if (row.Contains(rowText))
+                {
+                    Match m = Regex.Match(row, @"__doPostBack\(&#39;([^&]+)&#39;,&#39;&#39;\)[^>]*>" + linkText + "<|__doPostBack\\('([^']+)',''\\)[^>]*>" + linkText + "<");
+                    if (m.Success) return m.Groups[1].Success && m.Groups[1].Value != "" ? m.Groups[1].Value : m.Groups[2].Value;
+                }
+            throw new InvalidOperationException("no link " + linkText + " by " + rowText);
+        }
+
+        public void SignInAsAdmin(string name = "admin", string password = "admin888")
+        {
+            string code = Captcha();
+            PostBack("admin/login.aspx", "TextBox1", name, "TextBox2", password, "TextBox3", code, "ToLogin.x", "2", "ToLogin.y", "2");
         }
 
         public void SignInAs(string member, int id = 0)

@@ -17,7 +17,6 @@ namespace SeldeNo.admin
 		protected System.Web.UI.WebControls.TextBox TextBox3;
 		protected System.Web.UI.WebControls.TextBox TextBox4;
 		protected System.Web.UI.WebControls.Button Button1;
-		protected System.Web.UI.WebControls.TextBox Textbox1;
 		protected System.Web.UI.WebControls.Literal Literal1;
 		protected string MyConn = NtConn.GetConnString();
 		protected System.Data.OleDb.OleDbConnection myConnection = new OleDbConnection();
@@ -89,7 +88,7 @@ namespace SeldeNo.admin
 			Thec.DataValueField = "Id";
 			Thec.DataBind();
 			Thec.Items.Insert(0,"顶级分类");
-			FId = FId.Replace("0","顶级分类");
+			if(FId == "0") FId = "顶级分类";
 			Thec.Items.FindByValue(FId).Selected = true;
 		}
 

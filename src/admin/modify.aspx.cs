@@ -15,7 +15,6 @@ namespace SeldeNo.admin
 		protected TextBox TextBox3;
 		protected System.Web.UI.WebControls.TextBox TextBox4;
 		protected System.Web.UI.WebControls.Button Button1;
-		protected System.Web.UI.WebControls.TextBox Textbox1;
 		protected System.Web.UI.WebControls.Literal Literal1;
 
 		protected string MyConn = NtConn.GetConnString();

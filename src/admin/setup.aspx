@@ -1,0 +1,10 @@
+<%@ Page Language="C#" AutoEventWireup="false" Inherits="SeldeNo.admin.setup" %>
+<html><head><meta http-equiv="Content-Type" content="text/html; charset=utf-8" /><title>网站设置</title></head>
+<body>
+<form id="Form1" runat="server">
+<h3>网站设置</h3>
+<p><asp:Literal id="Literal1" runat="server" /></p>
+<p><asp:TextBox id="TextBox1" runat="server" TextMode="MultiLine" Rows="20" Columns="80" /></p>
+<p><asp:Button id="Button1" runat="server" Text="保存" /></p>
+</form>
+</body></html>
