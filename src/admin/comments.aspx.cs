@@ -124,7 +124,7 @@ namespace SeldeNo.admin
 			string kwd = Request["kwd"];
 			if(kwd==null || st==null || !Regex.IsMatch(st, @"^\w+$"))
 			{
-				Response.Redirect("review.aspx");
+				Response.Redirect("reshop.aspx");
 				Response.End();
 			}
 			string connPath = NtConn.GetConnString();

@@ -120,7 +120,7 @@ namespace SeldeNo.admin
 			kwd = Request["kwd"];
 			if(kwd==null)
 			{
-				Response.Redirect("review.aspx");
+				Response.Redirect("reinfo.aspx");
 				Response.End();
 			}
 			string stArg = HttpUtility.UrlEncode(""+st);
