@@ -10,13 +10,6 @@ namespace SeldeNo.Tests
         readonly Site site;
         public AdminModerationTests(Site site) { this.site = site; }
 
-        Browser Admin()
-        {
-            Browser b = new Browser(site);
-            b.SignInAsAdmin();
-            return b;
-        }
-
         long Count(string table, int id) { return (long)site.Scalar("select count(*) from " + table + " where Id=$1", id); }
         object Field(string table, string column, int id) { return site.Scalar("select " + column + " from " + table + " where Id=$1", id); }
 
@@ -28,7 +21,7 @@ namespace SeldeNo.Tests
             string tag = "Mod" + list;
             int[] waiting = Enumerable.Range(1, 17).Select(i => site.Insert(table, "Title", tag + "Wait" + i, "ShTF", 0, "AddTime", "2030-01-01 10:" + (10 + i) + ":00")).ToArray();
             int shown = site.Insert(table, "Title", tag + "Shown", "ShTF", 1, "TjTF", 0, "AddTime", "2030-01-01 09:00:00");
-            Browser b = Admin();
+            Browser b = site.Admin();
 
             string page = b.Get("admin/" + list + ".aspx?t=0");
             Assert.Contains(tag + "Wait17</a>", page);
@@ -71,7 +64,7 @@ namespace SeldeNo.Tests
             int second = site.Insert(classes, "FId", top, "ClassName", "EditSecond" + edit);
             int id = site.Insert(table, "Title", "EditMe", "ClassID", first, "BigClass", top, "ClassName", "EditFirst" + edit, "AddIp", "10.1.1.1",
                 "AddTime", "2026-04-01 10:11:00", "Content", "a<br>b");
-            Browser b = Admin();
+            Browser b = site.Admin();
 
             string form = b.Get("admin/" + edit + ".aspx?Id=" + id);
             Assert.Contains("<option selected=\"selected\" value=\"" + first + "\">", form);
@@ -107,7 +100,7 @@ namespace SeldeNo.Tests
         [Fact]
         public void TourSpotsAreAddedEditedAndDeleted()
         {
-            Browser b = Admin();
+            Browser b = site.Admin();
             string[] fields = { "TextBox1", "AdminSpot", "Thec", "东区", "TextBox2", "Road 1", "TextBox3", "123", "TextBox4", "10", "TextBox5", "Bus", "TextBox6", "l1\r\nl2", "TextBox7", "5", "Button1", "保存" };
             b.Upload("admin/addtour.aspx", "FilesToUp", "spot.jpg", new byte[] { 1, 2 }, fields);
             Assert.Equal("/admin/tour.aspx", b.Path);
@@ -136,7 +129,7 @@ namespace SeldeNo.Tests
             int a = site.Insert("Nt_Member", "UserName", "AdmMemberA", "UserPass", Site.Hash("old"), "UserPoint", 3, "Email", "a@x.com");
             int c = site.Insert("Nt_Member", "UserName", "AdmMemberC", "UserPoint", 1);
             int d = site.Insert("Nt_Member", "UserName", "AdmMemberD", "UserPoint", 1);
-            Browser b = Admin();
+            Browser b = site.Admin();
             Assert.Contains("AdmMemberA", b.Get("admin/member.aspx"));
             string found = b.Get("admin/member.aspx?act=search&st=UserName&kwd=AdmMemberA");
             Assert.Contains("AdmMemberA", found);
@@ -166,7 +159,7 @@ namespace SeldeNo.Tests
         {
             int id = site.Insert("Nt_Member", "UserName", "AdsMod", "UserPoint", 500000, "AdsTitle", "ModeratedAd", "AdsContent", "c", "AdsUrl", "http://m.example/", "AdsShTF", 0);
             site.Insert("Nt_Member", "UserName", "NoAd", "AdsTitle", "");
-            Browser b = Admin();
+            Browser b = site.Admin();
             string list = b.Get("admin/freeads.aspx");
             Assert.Contains("ModeratedAd", list);
             Assert.DoesNotContain(">NoAd<", list);
@@ -190,7 +183,7 @@ namespace SeldeNo.Tests
         {
             site.InsertInto("union", "Nt_ClickIn", "UserID", 880001, "ClcikNum", 3, "AddPoint", 15, "ClickIP", "10.0.0.1", "TheDate", "2026-03-04");
             site.InsertInto("union", "Nt_ClickOut", "UserID", 880002, "ClcikNum", 2, "AddPoint", -2, "ClickIP", "10.0.0.2", "TheDate", "2026-03-05");
-            Browser b = Admin();
+            Browser b = site.Admin();
             string all = b.Get("admin/point.aspx");
             Assert.Contains("<td>880001</td><td>2026/3/4 </td><td><font color=green>点入</font></td><td>3</td><td>15</td>", all);
             Assert.Contains("<td>880002</td><td>2026/3/5 </td><td><font color=red>点出</font></td>", all);
@@ -206,7 +199,7 @@ namespace SeldeNo.Tests
         public void CommentsAreListedSearchedAndDeleted(string page, string table)
         {
             int[] ids = Enumerable.Range(1, 4).Select(i => site.Insert(table, "InfoID", 1, "InfoTitle", "Remarked" + page, "Content", page + "Remark" + i, "AddIp", "10.2.3.4")).ToArray();
-            Browser b = Admin();
+            Browser b = site.Admin();
             Assert.Contains(page + "Remark4", b.Get("admin/" + page + ".aspx"));
             string found = b.Get("admin/" + page + ".aspx?act=search&st=Content&kwd=" + page + "Remark2");
             Assert.Contains(page + "Remark2", found);

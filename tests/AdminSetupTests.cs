@@ -12,37 +12,21 @@ namespace SeldeNo.Tests
         readonly Site site;
         public AdminSetupTests(Site site) { this.site = site; }
 
-        Browser Admin()
-        {
-            Browser b = new Browser(site);
-            b.SignInAsAdmin();
-            return b;
-        }
-
-        static string Label(string page, string id)
-        {
-            System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(page, "<span id=\"" + id + "\"[^>]*>([^<]*)</span>");
-            return m.Success ? m.Groups[1].Value : "";
-        }
-
         string SignIn(Browser b, string name, string password, string code = null, bool remember = false)
         {
             string shown = b.Captcha();
-            string[] fields = { "TextBox1", name, "TextBox2", password, "TextBox3", code ?? shown, "ToLogin.x", "2", "ToLogin.y", "2" };
-            if (remember) fields = string.Join("\n", fields).Split('\n') is string[] f ? Append(f, "remberme", "on") : fields;
-            return b.PostBack("admin/login.aspx", fields);
+            string[] fields = { "TextBox1", name, "TextBox2", password, "TextBox3", code ?? shown, "ToLogin.x", "2", "ToLogin.y", "2", "remberme", "on" };
+            return b.PostBack("admin/login.aspx", remember ? fields : fields[..^2]);
         }
-
-        static string[] Append(string[] a, params string[] more) { string[] r = new string[a.Length + more.Length]; a.CopyTo(r, 0); more.CopyTo(r, a.Length); return r; }
 
         [Fact]
         public void AdminSignInChecksEachFieldAndRemembersTheName()
         {
             Browser b = new Browser(site);
-            Assert.Equal("请填写完整！", Label(SignIn(b, "admin", ""), "Err"));
-            Assert.Equal("验证码错误！", Label(SignIn(b, "admin", "admin888", "wrong"), "Err"));
-            Assert.Equal("没有该用户！", Label(SignIn(b, "nobody", "admin888"), "Err"));
-            Assert.Equal("密码不对！", Label(SignIn(b, "admin", "wrong"), "Err"));
+            Assert.Equal("请填写完整！", Browser.Label(SignIn(b, "admin", ""), "Err"));
+            Assert.Equal("验证码错误！", Browser.Label(SignIn(b, "admin", "admin888", "wrong"), "Err"));
+            Assert.Equal("没有该用户！", Browser.Label(SignIn(b, "nobody", "admin888"), "Err"));
+            Assert.Equal("密码不对！", Browser.Label(SignIn(b, "admin", "wrong"), "Err"));
             b.Get("admin/admin.aspx");
             Assert.Equal("/admin/login.aspx", b.Path);
 
@@ -71,7 +55,7 @@ namespace SeldeNo.Tests
         [Fact]
         public void AdministratorsAreAddedEditedAndDeleted()
         {
-            Browser b = Admin();
+            Browser b = site.Admin();
             b.PostBack("admin/admin.aspx", "TextBox3", "second", "TextBox4", "pass2", "Button1", "添加");
             Assert.Equal(Site.Hash("pass2"), site.Scalar("select UserPass from Nt_Admin where UserName='second'"));
 
@@ -96,7 +80,7 @@ namespace SeldeNo.Tests
         [InlineData("type", "addtype", "Nt_Type")]
         public void CategoriesAreListedAddedEditedAndDeleted(string list, string form, string table)
         {
-            Browser b = Admin();
+            Browser b = site.Admin();
             b.PostBack("admin/" + form + ".aspx", "Thec", "顶级分类", "TextBox1", table + "Top", "TextBox2", "5", "TextBox3", "k", "TextBox4", "d", "Button1", "保存");
             Assert.Equal("/admin/" + list + ".aspx", b.Path);
             int top = Convert.ToInt32(site.Scalar("select Id from " + table + " where ClassName=$1", table + "Top"));
@@ -128,7 +112,7 @@ namespace SeldeNo.Tests
         [Fact]
         public void SettingsAreShownSavedAndUsed()
         {
-            Browser b = Admin();
+            Browser b = site.Admin();
             string page = b.Get("admin/setup.aspx?t=setup");
             Assert.Contains("TopNum=首页显示信息条数", page);
             Assert.Contains("RegPoint=20", page);
@@ -148,7 +132,7 @@ namespace SeldeNo.Tests
         [Fact]
         public void TemplatesAreShownSavedInGb2312AndKeptInsideTheSite()
         {
-            Browser b = Admin();
+            Browser b = site.Admin();
             string path = Path.Combine(site.Root, "templets", "down.htm");
             Encoding gb = CodePagesEncodingProvider.Instance.GetEncoding("gb2312");
             string before = File.ReadAllText(path, gb);

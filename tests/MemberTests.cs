@@ -22,12 +22,6 @@ namespace SeldeNo.Tests
             return c == null ? null : c.Value;
         }
 
-        static string Err(string page, string label)
-        {
-            System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(page, "<span id=\"" + label + "\"[^>]*>([^<]*)</span>");
-            return m.Success ? m.Groups[1].Value : "";
-        }
-
         string SignIn(Browser b, string page, string name, string password, string code = null)
         {
             string shown = b.Captcha();
@@ -54,10 +48,10 @@ namespace SeldeNo.Tests
             int id = Member("loginuser");
             Browser b = new Browser(site);
             string page = SignIn(b, "login.aspx", "", "secret1");
-            Assert.Equal("*", Err(page, "Err1"));
-            Assert.Equal("×", Err(SignIn(b, "login.aspx", "loginuser", "secret1", "wrong"), "Err3"));
-            Assert.Equal("×", Err(SignIn(b, "login.aspx", "nobody", "secret1"), "Err1"));
-            Assert.Equal("×", Err(SignIn(b, "login.aspx", "loginuser", "wrong"), "Err2"));
+            Assert.Equal("*", Browser.Label(page, "Err1"));
+            Assert.Equal("×", Browser.Label(SignIn(b, "login.aspx", "loginuser", "secret1", "wrong"), "Err3"));
+            Assert.Equal("×", Browser.Label(SignIn(b, "login.aspx", "nobody", "secret1"), "Err1"));
+            Assert.Equal("×", Browser.Label(SignIn(b, "login.aspx", "loginuser", "wrong"), "Err2"));
             Assert.Null(Cookie(b, "NtMember"));
 
             Assert.Contains("url=logok.aspx", SignIn(b, "login.aspx", "loginuser", "secret1"));
@@ -75,9 +69,9 @@ namespace SeldeNo.Tests
         {
             Member("framed");
             Browser b = new Browser(site);
-            Assert.Equal("验证码错误", Err(SignIn(b, "signin.aspx", "framed", "secret1", "wrong"), "Err3"));
-            Assert.Equal("没有该用户", Err(SignIn(b, "signin.aspx", "ghost", "secret1"), "Err1"));
-            Assert.Equal("密码错误", Err(SignIn(b, "signin.aspx", "framed", "bad"), "Err2"));
+            Assert.Equal("验证码错误", Browser.Label(SignIn(b, "signin.aspx", "framed", "secret1", "wrong"), "Err3"));
+            Assert.Equal("没有该用户", Browser.Label(SignIn(b, "signin.aspx", "ghost", "secret1"), "Err1"));
+            Assert.Equal("密码错误", Browser.Label(SignIn(b, "signin.aspx", "framed", "bad"), "Err2"));
             Assert.Contains("url=signin.aspx?act=ok", SignIn(b, "signin.aspx", "framed", "secret1"));
             Assert.Contains("parent.location.reload()", b.Get("user/signin.aspx?act=ok"));
             Assert.Contains("form1", b.Get("post.aspx"));
@@ -88,7 +82,7 @@ namespace SeldeNo.Tests
         {
             Browser b = new Browser(site);
             string Register(string name, string pass, string again, string mail, string code = "x") =>
-                Err(b.PostBack("user/register.aspx", "TextBox1", name, "TextBox2", pass, "TextBox3", again, "TextBox4", mail, "TextBox5", code, "Button1", "注册"), "Err");
+                Browser.Label(b.PostBack("user/register.aspx", "TextBox1", name, "TextBox2", pass, "TextBox3", again, "TextBox4", mail, "TextBox5", code, "Button1", "注册"), "Err");
 
             Assert.Equal("请输入介于3位和12位数之间的用户名！", Register("ab", "secret1", "secret1", "a@b.com"));
             Assert.Equal("请输入介于3位和12位数之间的用户名！", Register("abcdefghijklm", "secret1", "secret1", "a@b.com"));
@@ -128,9 +122,9 @@ namespace SeldeNo.Tests
             b.SignInAs("detailer");
             Assert.Contains("value=\"detailer@mail.example\"", b.Get("user/my.aspx"));
 
-            Assert.Equal("您两次输入的密码不一致！", Err(b.PostBack("user/my.aspx", "TextBox1", "newpass1", "TextBox2", "other", "TextBox3", "d@mail.com", "Button1", "修改"), "Err"));
-            Assert.Equal("您输入的邮箱格式不正确！", Err(b.PostBack("user/my.aspx", "TextBox1", "", "TextBox2", "", "TextBox3", "bad", "Button1", "修改"), "Err"));
-            Assert.Equal("恭喜您，修改成功！", Err(b.PostBack("user/my.aspx", "TextBox1", "", "TextBox2", "", "TextBox3", "d@mail.com", "Button1", "修改"), "Err"));
+            Assert.Equal("您两次输入的密码不一致！", Browser.Label(b.PostBack("user/my.aspx", "TextBox1", "newpass1", "TextBox2", "other", "TextBox3", "d@mail.com", "Button1", "修改"), "Err"));
+            Assert.Equal("您输入的邮箱格式不正确！", Browser.Label(b.PostBack("user/my.aspx", "TextBox1", "", "TextBox2", "", "TextBox3", "bad", "Button1", "修改"), "Err"));
+            Assert.Equal("恭喜您，修改成功！", Browser.Label(b.PostBack("user/my.aspx", "TextBox1", "", "TextBox2", "", "TextBox3", "d@mail.com", "Button1", "修改"), "Err"));
             Assert.Equal("d@mail.com", site.Scalar("select Email from Nt_Member where UserName='detailer'"));
             Assert.Equal(Site.Hash("secret1"), site.Scalar("select UserPass from Nt_Member where UserName='detailer'"));
             b.PostBack("user/my.aspx", "TextBox1", "newpass1", "TextBox2", "newpass1", "TextBox3", "d@mail.com", "Button1", "修改");
@@ -162,7 +156,7 @@ namespace SeldeNo.Tests
             Assert.Equal(1L, site.Scalar("select count(*) from Nt_Info where Id=$1", others));
 
             Assert.Contains("value=\"Mine3\"", b.Get("user/edit.aspx?Id=" + ids[2]));
-            Assert.Equal("请填写完整！", Err(b.Upload("user/edit.aspx?Id=" + ids[2], "FilesToUp", "", null, "TextBox1", "", "TextBox2", "x", "TextBox3", "x", "TextBox4", "x", "Button1", "保存"), "Err"));
+            Assert.Equal("请填写完整！", Browser.Label(b.Upload("user/edit.aspx?Id=" + ids[2], "FilesToUp", "", null, "TextBox1", "", "TextBox2", "x", "TextBox3", "x", "TextBox4", "x", "Button1", "保存"), "Err"));
             b.Upload("user/edit.aspx?Id=" + ids[2], "FilesToUp", "photo.jpg", new byte[] { 1, 2, 3 }, "TextBox1", "Mine3 edited", "TextBox2", "line1\r\nline2",
                 "TextBox3", "you", "TextBox4", "Tel：2", "Button1", "保存");
             Assert.Equal("/user/info.aspx", b.Path);
@@ -215,9 +209,9 @@ namespace SeldeNo.Tests
             Browser b = new Browser(site);
             b.SignInAs("adowner");
             Assert.Contains("value=\"Old\"", b.Get("user/ads.aspx"));
-            Assert.Equal("标题不能超过15个字！", Err(b.PostBack("user/ads.aspx", "TextBox1", new string('t', 16), "TextBox2", "c", "TextBox3", "u", "Button1", "保存"), "Err"));
-            Assert.Equal("内容不能超过45个字！", Err(b.PostBack("user/ads.aspx", "TextBox1", "t", "TextBox2", new string('c', 46), "TextBox3", "u", "Button1", "保存"), "Err"));
-            Assert.Equal("恭喜您，信息修改成功！", Err(b.PostBack("user/ads.aspx", "TextBox1", new string('t', 15), "TextBox2", "<b>", "TextBox3", "http://ad.example/", "Button1", "保存"), "Err"));
+            Assert.Equal("标题不能超过15个字！", Browser.Label(b.PostBack("user/ads.aspx", "TextBox1", new string('t', 16), "TextBox2", "c", "TextBox3", "u", "Button1", "保存"), "Err"));
+            Assert.Equal("内容不能超过45个字！", Browser.Label(b.PostBack("user/ads.aspx", "TextBox1", "t", "TextBox2", new string('c', 46), "TextBox3", "u", "Button1", "保存"), "Err"));
+            Assert.Equal("恭喜您，信息修改成功！", Browser.Label(b.PostBack("user/ads.aspx", "TextBox1", new string('t', 15), "TextBox2", "<b>", "TextBox3", "http://ad.example/", "Button1", "保存"), "Err"));
             Assert.Equal("&lt;b&gt;", site.Scalar("select AdsContent from Nt_Member where UserName='adowner'"));
             Assert.Equal(0L, site.Scalar("select AdsShTF from Nt_Member where UserName='adowner'"));
         }

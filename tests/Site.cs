@@ -110,6 +110,13 @@ namespace SeldeNo.Tests
             return string.Concat(md5.Take(15).Select(x => x.ToString("x2")));
         }
 
+        public Browser Admin()
+        {
+            Browser b = new Browser(this);
+            b.SignInAsAdmin();
+            return b;
+        }
+
         public void Config(string name, params string[] lines)
         {
             File.WriteAllText(Path.Combine(Root, "config", name), string.Join("\r\n", lines), System.Text.CodePagesEncodingProvider.Instance.GetEncoding("gb2312"));
@@ -197,6 +204,13 @@ namespace SeldeNo.Tests
             if (file != null) content.Add(new ByteArrayContent(file), fileField, fileName);
             for (int i = 0; i < pairs.Length; i += 2) content.Add(new StringContent(pairs[i + 1]), pairs[i]);
             return Send(path, content);
+        }
+
+        // The text of a Label control on the page.
+        public static string Label(string page, string id)
+        {
+            Match m = Regex.Match(page, "<span id=\"" + id + "\"[^>]*>([^<]*)</span>");
+            return m.Success ? m.Groups[1].Value : "";
         }
 
         // Loads the captcha image as a form does, and reads the digits it stored in the session.
