@@ -32,10 +32,17 @@ namespace SeldeNo
             Response.End();
         }
 
+        #region Web 窗体设计器生成的代码
         override protected void OnInit(EventArgs e)
         {
-            this.Load += new System.EventHandler(this.Page_Load);
+            InitializeComponent();
             base.OnInit(e);
         }
+
+        private void InitializeComponent()
+        {
+            this.Load += new System.EventHandler(this.Page_Load);
+        }
+        #endregion
     }
 }
