@@ -11,15 +11,10 @@ using Mono.Data.Sqlite;
 
 namespace System.Data.OleDb
 {
-    public class OleDbConnection : IDisposable
+    public class OleDbConnection
     {
         internal SqliteConnection Inner;
         public string ConnectionString { get; set; }
-
-        public OleDbConnection() { }
-        public OleDbConnection(string connectionString) { ConnectionString = connectionString; }
-
-        public ConnectionState State { get { return Inner == null ? ConnectionState.Closed : ConnectionState.Open; } }
 
         public void Open()
         {
@@ -38,8 +33,6 @@ namespace System.Data.OleDb
             Inner.Dispose();
             Inner = null;
         }
-
-        public void Dispose() { Close(); }
     }
 
     public class OleDbException : Exception
@@ -52,7 +45,6 @@ namespace System.Data.OleDb
         public string ParameterName { get; set; }
         public object Value { get; set; }
 
-        public OleDbParameter() { }
         public OleDbParameter(string name, object value) { ParameterName = name; Value = value; }
     }
 
@@ -62,14 +54,13 @@ namespace System.Data.OleDb
         public OleDbParameter AddWithValue(string name, object value) { return Add(new OleDbParameter(name, value)); }
     }
 
-    public class OleDbCommand : IDisposable
+    public class OleDbCommand
     {
         public string CommandText { get; set; }
         public OleDbConnection Connection { get; set; }
         public OleDbParameterCollection Parameters { get; } = new OleDbParameterCollection();
 
         public OleDbCommand() { }
-        public OleDbCommand(string commandText) { CommandText = commandText; }
         public OleDbCommand(string commandText, OleDbConnection connection) { CommandText = commandText; Connection = connection; }
 
         public int ExecuteNonQuery()
@@ -79,10 +70,8 @@ namespace System.Data.OleDb
 
         public OleDbDataReader ExecuteReader()
         {
-            return new OleDbDataReader(ToSqlite().ExecuteReader());
+            using (SqliteCommand cmd = ToSqlite()) return new OleDbDataReader(cmd.ExecuteReader());
         }
-
-        public void Dispose() { }
 
         // Jet SQL to SQLite: positional ? parameters bound in order whatever their names,
         // select top N, Now / Now(), Date(), datediff('d',a,b), len(x).
@@ -131,7 +120,7 @@ namespace System.Data.OleDb
 
     // Reads every row at once, so that no statement stays open on the file: a page that redirects
     // in the middle of a read never closes its connection, and an open read would lock out writers.
-    public class OleDbDataReader : IDisposable
+    public class OleDbDataReader
     {
         readonly List<string> names = new List<string>();
         readonly List<object[]> rows = new List<object[]>();
@@ -153,8 +142,6 @@ namespace System.Data.OleDb
 
         public int FieldCount { get { return names.Count; } }
         public bool Read() { return ++current < rows.Count; }
-        public void Close() { }
-        public void Dispose() { }
         public string GetName(int i) { return names[i]; }
         public object this[int i] { get { return rows[current][i]; } }
 
@@ -208,17 +195,15 @@ namespace System.Data.OleDb
             {
                 DataTable table = dataSet.Tables.Contains(srcTable) ? dataSet.Tables[srcTable] : dataSet.Tables.Add(srcTable);
                 int rows = 0;
-                using (OleDbDataReader reader = SelectCommand.ExecuteReader())
+                OleDbDataReader reader = SelectCommand.ExecuteReader();
+                for (int i = 0; i < reader.FieldCount; i++)
+                    if (!table.Columns.Contains(reader.GetName(i))) table.Columns.Add(reader.GetName(i), typeof(object));
+                while (reader.Read())
                 {
-                    for (int i = 0; i < reader.FieldCount; i++)
-                        if (!table.Columns.Contains(reader.GetName(i))) table.Columns.Add(reader.GetName(i), typeof(object));
-                    while (reader.Read())
-                    {
-                        DataRow row = table.NewRow();
-                        for (int i = 0; i < reader.FieldCount; i++) row[reader.GetName(i)] = reader[i];
-                        table.Rows.Add(row);
-                        rows++;
-                    }
+                    DataRow row = table.NewRow();
+                    for (int i = 0; i < reader.FieldCount; i++) row[reader.GetName(i)] = reader[i];
+                    table.Rows.Add(row);
+                    rows++;
                 }
                 return rows;
             }
