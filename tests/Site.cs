@@ -165,10 +165,17 @@ namespace SeldeNo.Tests
         public string PostForm(string path, string page, params string[] pairs)
         {
             List<string> all = new List<string>();
-            foreach (Match m in Regex.Matches(page, "<input[^>]*type=\"hidden\"[^>]*name=\"(__[A-Z]+)\"[^>]*value=\"([^\"]*)\""))
-                if (Array.IndexOf(pairs, m.Groups[1].Value) < 0) all.AddRange(new[] { m.Groups[1].Value, WebUtility.HtmlDecode(m.Groups[2].Value) });
+            foreach (KeyValuePair<string, string> field in HiddenFields(page))
+                if (Array.IndexOf(pairs, field.Key) < 0) all.AddRange(new[] { field.Key, field.Value });
             all.AddRange(pairs);
             return Post(path, all.ToArray());
+        }
+
+        // The page's own hidden fields (__VIEWSTATE and the like), as a form posts them back.
+        static IEnumerable<KeyValuePair<string, string>> HiddenFields(string page)
+        {
+            foreach (Match m in Regex.Matches(page, "<input[^>]*type=\"hidden\"[^>]*name=\"(__[A-Z]+)\"[^>]*value=\"([^\"]*)\""))
+                yield return new KeyValuePair<string, string>(m.Groups[1].Value, WebUtility.HtmlDecode(m.Groups[2].Value));
         }
 
         // The target of a link that posts back (javascript:__doPostBack), in the table row that holds the text.
@@ -199,8 +206,8 @@ namespace SeldeNo.Tests
         public string Upload(string path, string fileField, string fileName, byte[] file, params string[] pairs)
         {
             MultipartFormDataContent content = new MultipartFormDataContent();
-            foreach (Match m in Regex.Matches(Get(path), "<input[^>]*type=\"hidden\"[^>]*name=\"(__[A-Z]+)\"[^>]*value=\"([^\"]*)\""))
-                content.Add(new StringContent(WebUtility.HtmlDecode(m.Groups[2].Value)), m.Groups[1].Value);
+            foreach (KeyValuePair<string, string> field in HiddenFields(Get(path)))
+                content.Add(new StringContent(field.Value), field.Key);
             if (file != null) content.Add(new ByteArrayContent(file), fileField, fileName);
             for (int i = 0; i < pairs.Length; i += 2) content.Add(new StringContent(pairs[i + 1]), pairs[i]);
             return Send(path, content);
