@@ -20,6 +20,7 @@ error_log $run/error.log;
 events { worker_connections 256; }
 http {
   access_log off;
+  charset utf-8;
   client_max_body_size 8m;
   client_body_temp_path $run/body;
   fastcgi_temp_path $run/fastcgi;

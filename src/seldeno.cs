@@ -57,7 +57,7 @@ public class NtConn
             string MyConn = NtConn.GetConnString();
             OleDbConnection myConnection = new OleDbConnection();
             myConnection.ConnectionString = MyConn;
-            string sql = "select top 5 * from Nt_Member where AdsShTF=1 order by UserPoint desc,Id desc";
+            string sql = "select top 5 * from Nt_Member where AdsShTF=1 and len(AdsTitle)>0 order by UserPoint desc,Id desc";
             OleDbCommand myCommand = new OleDbCommand(sql, myConnection);
             myCommand.Connection.Open();
             OleDbDataReader dr = myCommand.ExecuteReader();

@@ -33,6 +33,8 @@ namespace SeldeNo.Tests
             string found = b.Get("admin/" + list + ".aspx?act=search&st=Title&kwd=" + tag + "Wait1");
             Assert.Contains(tag + "Wait12</a>", found);
             Assert.DoesNotContain(tag + "Wait2</a>", found);
+            b.Get("admin/" + list + ".aspx?act=search&st=Title");
+            Assert.Equal("/admin/" + list + ".aspx", b.Path);
 
             b.Get("admin/" + list + ".aspx?t=0");
             b.Get("admin/" + edit + ".aspx?act=sh&Id=" + waiting[0] + "&" + sh + "=0");
@@ -109,6 +111,9 @@ namespace SeldeNo.Tests
             Assert.Equal("l1<br>l2", Field("Nt_Tour", "Content", id));
             Assert.Matches(@"^upload/\d\d/\d+\.jpg$", (string)Field("Nt_Tour", "PicPath", id));
             Assert.Contains("AdminSpot</a>", b.Get("admin/tour.aspx"));
+            b.Upload("admin/addtour.aspx", "FilesToUp", "", null, "TextBox1", "BareSpot", "Thec", "东区", "TextBox6", "c", "TextBox7", "0", "Button1", "保存");
+            int bare = Convert.ToInt32(site.Scalar("select Id from Nt_Tour where Title='BareSpot'"));
+            Assert.Equal("images/nopic.gif", Field("Nt_Tour", "PicPath", bare));
 
             string form = b.Get("admin/addtour.aspx?Id=" + id);
             Assert.Contains("value=\"Road 1\"", form);
@@ -173,8 +178,11 @@ namespace SeldeNo.Tests
             b.Get("admin/freeads.aspx?act=sh&Id=" + id + "&Sh=1");
             Assert.DoesNotContain("ModeratedAd", visitor.Get(""));
 
+            // Cleared while approved: no empty entry on the home page.
+            b.Get("admin/freeads.aspx?act=sh&Id=" + id + "&Sh=0");
             b.Get("admin/freeads.aspx?act=del&Id=" + id);
             Assert.Equal("", Field("Nt_Member", "AdsTitle", id));
+            Assert.DoesNotContain("剩余积分：500000", visitor.Get(""));
             Assert.DoesNotContain("ModeratedAd", b.Get("admin/freeads.aspx"));
         }
 
@@ -190,6 +198,7 @@ namespace SeldeNo.Tests
             string one = b.Get("admin/point.aspx?act=search&kwd=880002");
             Assert.Contains("880002", one);
             Assert.DoesNotContain("880001", one);
+            Assert.Contains("<td>880001</td>", b.Get("admin/point.aspx?act=search&kwd="));
         }
 
         [Theory]

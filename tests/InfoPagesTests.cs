@@ -81,6 +81,7 @@ namespace SeldeNo.Tests
             b.Captcha();
             string refused = b.Post("aspx/show.aspx?action=save", "TheCode", "wrong", "InfoID", id.ToString(), "InfoTitle", "ReTitle", "Content", "Nope");
             Assert.Contains("验证码输入错误", refused);
+            Assert.Equal("utf-8", b.Last.Content.Headers.ContentType.CharSet);
 
             string code = b.Captcha();
             string saved = b.Post("aspx/show.aspx?action=save", "TheCode", code, "InfoID", id.ToString(), "InfoTitle", "ReTitle", "Content", "Nice BadWord here");
@@ -158,7 +159,8 @@ namespace SeldeNo.Tests
             Assert.Contains("FindMe info 11</a>", page);
             Assert.DoesNotContain("FindMe info 1</a>", page);
             Assert.DoesNotContain("FindMe shop", page);
-            Assert.Contains("search.aspx?kwd=FindMe&amp;p=2", page);
+            Assert.Contains("search.aspx?st=Info&amp;kwd=FindMe&amp;p=2", page);
+            Assert.Contains("FindMe info 1</a>", b.Get("search.aspx?st=Info&kwd=FindMe&p=2"));
             Assert.Contains("<a href=\"view-" + shop + ".aspx\" target=\"_blank\">FindMe shop</a>", b.Get("search.aspx?st=Shop&kwd=FindMe"));
             Assert.Contains("<a href=\"look-" + spot + ".aspx\" target=\"_blank\">FindMe spot</a>", b.Get("search.aspx?st=Tour&kwd=FindMe"));
         }

@@ -35,10 +35,11 @@ namespace SeldeNo.Tests
             Browser b = new Browser(site);
             string centre = b.Get("user/?do=login");
             Assert.Contains("<iframe name=\"main\" src=\"login.aspx\"", centre);
-            foreach (string page in new[] { "my", "info", "shop", "reinfo", "reshop", "ads", "point" })
+            foreach (string page in new[] { "my", "info", "shop", "reinfo", "reshop", "ads", "point", "union" })
                 Assert.Contains("href=\"" + page + ".aspx\" target=\"main\"", centre);
             string welcome = b.Get("user/logok.aspx");
             Assert.Contains("href=\"info.aspx\"", welcome);
+            Assert.Contains("href=\"union.aspx\"", welcome);
             Assert.Contains("href=\"login.aspx?act=out\"", welcome);
         }
 
@@ -74,6 +75,7 @@ namespace SeldeNo.Tests
             Assert.Equal("密码错误", Browser.Label(SignIn(b, "signin.aspx", "framed", "bad"), "Err2"));
             Assert.Contains("url=signin.aspx?act=ok", SignIn(b, "signin.aspx", "framed", "secret1"));
             Assert.Contains("parent.location.reload()", b.Get("user/signin.aspx?act=ok"));
+            Assert.Contains("<a href=\"register.aspx\">", b.Get("user/signin.aspx"));
             Assert.Contains("form1", b.Get("post.aspx"));
         }
 
@@ -241,6 +243,7 @@ namespace SeldeNo.Tests
             Assert.Equal(2L, site.ScalarIn("union", "select ClcikNum from Nt_ClickIn where UserID=$1", id));
 
             b.SignInAs("pointer", id);
+            Assert.Contains("value=\"" + site.Url + "user/union.aspx?Id=" + id + "\"", b.Get("user/union.aspx"));
             string points = b.Get("user/point.aspx");
             Assert.Contains("<span id=\"Label1\">29</span>", points);
             Assert.Contains("<font color=green>点入</font> 次数：2 积分：10", points);

@@ -64,9 +64,9 @@ namespace SeldeNo.Tests
             b.Captcha();
             Assert.Contains("验证码输入错误", b.Post("aspx/" + page + ".aspx?action=save", "TheCode", "0", "InfoID", id.ToString(), "Content", "Refused"));
             string code = b.Captcha();
-            string saved = b.Post("aspx/" + page + ".aspx?action=save", "TheCode", code, "InfoID", id.ToString(), "InfoTitle", "t", "Content", "Welcome");
+            string saved = b.Post("aspx/" + page + ".aspx?action=save", "TheCode", code, "InfoID", id.ToString(), "InfoTitle", "t", "Content", "Wel\r\ncome");
             Assert.Contains("url=../" + page + "-" + id + ".aspx#Re", saved);
-            Assert.Contains("<div class=Rec>Welcome</div>", b.Get(page + "-" + id + ".aspx"));
+            Assert.Contains("<div class=Rec>Wel<br>come</div>", b.Get(page + "-" + id + ".aspx"));
             Assert.Equal(1L, site.Scalar("select count(*) from " + comments + " where InfoID=$1", id));
         }
 

@@ -137,6 +137,7 @@ namespace SeldeNo.admin
 
 			//取出文章ID
 			string id = Request["Id"];
+			if(id == null && SmallPicPath == "") SmallPicPath = "images/nopic.gif";
 			string theint = Thec.SelectedItem.Value;
 			string thecontent = TextBox6.Text.Replace("\r\n","<br>");
 

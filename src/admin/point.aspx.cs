@@ -107,7 +107,7 @@ namespace SeldeNo.admin
 
 			string kwd;
 			kwd = Request["kwd"];
-			if(kwd==null)
+			if(kwd==null || kwd=="")
 			{
 				Response.Redirect("point.aspx");
 				Response.End();

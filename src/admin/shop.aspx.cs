@@ -103,7 +103,7 @@ namespace SeldeNo.admin
 			string kwd = Request["kwd"];
 			if(kwd==null || st==null || !Regex.IsMatch(st, @"^\w+$"))
 			{
-				Response.Redirect("info.aspx?t=0");
+				Response.Redirect("shop.aspx?t=0");
 				Response.End();
 			}
 			string connPath = NtConn.GetConnString();

@@ -145,7 +145,7 @@ namespace SeldeNo.aspx
                 array = temp.Split(parten.ToCharArray());
                 temp1 = array[0] + "." + array[1] + ".*.*";
                 Temp = Temp + "<div class=Ret>" + MsgNum + "楼：网友 " + temp1 + " 于 " + myData["AddTime"].ToString() + " 说：</div>\r\n";
-                Temp = Temp + "<div class=Rec>" + HttpUtility.HtmlEncode(myData["Content"].ToString()) + "</div>\r\n";
+                Temp = Temp + "<div class=Rec>" + myData["Content"].ToString() + "</div>\r\n";
                 MsgNum++;
             }
             myCommand.Connection.Close();

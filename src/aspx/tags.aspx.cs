@@ -82,18 +82,18 @@ public class tags : System.Web.UI.Page
         lnkAll.Text += " <span class=thisPage>" + m.ToString() + "</span> ";
       }
       else {
-        lnkAll.Text += " <a href=\"search.aspx?kwd=" + HttpUtility.HtmlAttributeEncode(keyword) + 
+        lnkAll.Text += " <a href=\"search.aspx?st=" + searchfor + "&kwd=" + HttpUtility.HtmlAttributeEncode(keyword) + 
                        "&p=" + m.ToString() + "\">" + m.ToString() + "</a> ";
       }
     }
 
     if (!myObject.IsFirstPage) {
-      lnkPrev.NavigateUrl = "search.aspx?kwd=" + keyword + 
+      lnkPrev.NavigateUrl = "search.aspx?st=" + searchfor + "&kwd=" + keyword + 
                             "&p=" + Convert.ToInt32(i-1);
     }
 
     if (!myObject.IsLastPage) {
-      lnkNext.NavigateUrl = "search.aspx?kwd=" + keyword + 
+      lnkNext.NavigateUrl = "search.aspx?st=" + searchfor + "&kwd=" + keyword + 
                             "&p=" + Convert.ToInt32(i+1);                
     }
 
