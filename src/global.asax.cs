@@ -3,6 +3,8 @@ using System.ComponentModel;
 using System.Web;
 using System.Web.SessionState;
 using System.Text.RegularExpressions;
+using System.IO;
+using System.Security.Cryptography;
 
 namespace SeldeNo
 {
@@ -17,7 +19,14 @@ namespace SeldeNo
 		
 		protected void Application_Start(Object sender, EventArgs e)
 		{
-
+			//会员 cookie 的签名密钥，首次启动时生成
+			string key = Path.Combine(HttpRuntime.AppDomainAppPath, "App_Data", "member.key");
+			if (!File.Exists(key))
+			{
+				byte[] bytes = new byte[32];
+				new RNGCryptoServiceProvider().GetBytes(bytes);
+				File.WriteAllBytes(key, bytes);
+			}
 		}
  
 		protected void Session_Start(Object sender, EventArgs e)
@@ -52,7 +61,13 @@ namespace SeldeNo
 
 		protected void Application_AuthenticateRequest(Object sender, EventArgs e)
 		{
-
+			//会员 cookie 须带着登录时的签名，否则按未登录处理
+			HttpCookie member = Request.Cookies["NtMember"], id = Request.Cookies["NtMemID"], sign = Request.Cookies["NtMemSign"];
+			if ((member != null || id != null) && (member == null || id == null || sign == null || sign.Value != NtPublic.MemberSign(member.Value, id.Value)))
+			{
+				Request.Cookies.Remove("NtMember");
+				Request.Cookies.Remove("NtMemID");
+			}
 		}
 
 		protected void Application_Error(Object sender, EventArgs e)

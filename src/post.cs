@@ -148,15 +148,16 @@ public class post : System.Web.UI.Page
     OleDbConnection myConnection = new OleDbConnection();
     myConnection.ConnectionString = LocalConnection; 
 
-    string mySql = "select top 1 Id from Nt_Info order by Id desc";
+    string mySql = "select top 1 Id from Nt_Info where AddUser=? order by Id desc";
     OleDbCommand myCommand = new OleDbCommand(mySql,myConnection);
+    myCommand.Parameters.AddWithValue("@AddUser",Server.UrlDecode(Request.Cookies["NtMember"].Value));
     myCommand.Connection.Open();
     OleDbDataReader myDataReader = myCommand.ExecuteReader();
     if (myDataReader.Read()) { 
-      Response.Redirect("../show-" + myDataReader["Id"].ToString() + ".aspx");
+      Response.Redirect("../show-" + myDataReader["Id"].ToString() + ".aspx",false);
     }
     else {
-      Response.Redirect("../index.aspx");
+      Response.Redirect("../index.aspx",false);
     }
     myCommand.Connection.Close();
   }

@@ -97,6 +97,14 @@ public class NtConn
 
         }
 
+        //会员 cookie 的签名：名字与编号以站点密钥计算
+        public static string MemberSign(string name, string id)
+        {
+            byte[] key = System.IO.File.ReadAllBytes(System.IO.Path.Combine(System.Web.HttpRuntime.AppDomainAppPath, "App_Data", "member.key"));
+            byte[] hash = new System.Security.Cryptography.HMACSHA256(key).ComputeHash(Encoding.UTF8.GetBytes(name + "|" + id));
+            return BitConverter.ToString(hash).Replace("-", "");
+        }
+
         public static string ReWords(string str)
         {
             str = str.Replace("<", "&lt;");

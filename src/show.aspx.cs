@@ -111,6 +111,7 @@ public class show : System.Web.UI.Page
       myCommand.Connection.Close();
       myConnection.Close();
 
+      InfoID = HttpUtility.UrlEncode(InfoID ?? "");
       Response.Write("<meta http-equiv=refresh content=3;url=../show-" + InfoID + ".aspx#Re>");
       Response.Write("<div align=center style=font-size:14px><br>恭喜您！您的留言已经发送成功！系统将在三秒钟后返回！</div>");
       Response.Write("<div align=center style=font-size:14px><br><a href=../show-" + InfoID + ".aspx#Re>【马上返回】</a></div>");
@@ -132,7 +133,7 @@ public class show : System.Web.UI.Page
     OleDbDataReader myDataReader = myCommand.ExecuteReader();
     while (myDataReader.Read()) {
       string TempIp = myDataReader["AddIp"].ToString();
-      string[] myIp = TempIp.Split('.');
+      string[] myIp = TempIp.Split('.',':');
       string ReIp = myIp[0] + "." + myIp[1] + ".*.*";
       _strReturn += "<div class=Ret>" + i + "楼：网友 " + ReIp + " 于 " + myDataReader["AddTime"].ToString() + " 说：</div>\r\n";
       _strReturn += "<div class=Rec>" + myDataReader["Content"].ToString() + "</div>\r\n";

@@ -54,6 +54,10 @@ namespace SeldeNo.Tests
             b.Get("admin/" + edit + ".aspx?act=delcheck&Id=" + waiting[2] + "," + waiting[3]);
             Assert.Equal(0L, Count(table, waiting[2]) + Count(table, waiting[3]));
             Assert.Equal(1L, Count(table, waiting[4]));
+
+            // A keyword of two words stays whole in the page links.
+            for (int i = 0; i < 17; i++) site.Insert(table, "Title", tag + " sale", "ShTF", 0);
+            Assert.Contains("kwd=" + tag + "+sale&", b.Get("admin/" + list + ".aspx?act=search&st=Title&kwd=" + tag + "%20sale"));
         }
 
         [Theory]
@@ -67,6 +71,9 @@ namespace SeldeNo.Tests
             int id = site.Insert(table, "Title", "EditMe", "ClassID", first, "BigClass", top, "ClassName", "EditFirst" + edit, "AddIp", "10.1.1.1",
                 "AddTime", "2026-04-01 10:11:00", "Content", "a<br>b");
             Browser b = site.Admin();
+
+            int lost = site.Insert(table, "Title", "LostClass", "ClassID", 999999);
+            Assert.Contains("value=\"LostClass\"", b.Get("admin/" + edit + ".aspx?Id=" + lost));
 
             string form = b.Get("admin/" + edit + ".aspx?Id=" + id);
             Assert.Contains("<option selected=\"selected\" value=\"" + first + "\">", form);
@@ -221,17 +228,23 @@ namespace SeldeNo.Tests
             Assert.Equal("/admin/" + page + ".aspx", b.Path);
             b.Get("admin/" + page + ".aspx?act=delcheck&Id=" + ids[1] + "&Id=" + ids[2]);
             Assert.Equal(1L, site.Scalar("select count(*) from " + table + " where InfoTitle=$1", "Remarked" + page));
+
+            // A keyword of two words stays whole in the page links.
+            for (int i = 0; i < 17; i++) site.Insert(table, "InfoID", 1, "Content", page + " sale", "AddIp", "10.2.3.4");
+            Assert.Contains("kwd=" + page + "+sale&", b.Get("admin/" + page + ".aspx?act=search&st=Content&kwd=" + page + "%20sale"));
         }
 
         [Fact]
         public void ModerationPagesSendAVisitorToSignIn()
         {
             Browser b = new Browser(site);
-            foreach (string page in new[] { "info.aspx?t=0", "edit.aspx?Id=1", "shop.aspx?t=0", "xiugai.aspx?Id=1", "tour.aspx", "addtour.aspx", "member.aspx", "freeads.aspx", "point.aspx", "reinfo.aspx", "reshop.aspx", "retour.aspx" })
+            int member = site.Insert("Nt_Member", "UserName", "KeptMember");
+            foreach (string page in new[] { "info.aspx?t=0", "edit.aspx?Id=1", "shop.aspx?t=0", "xiugai.aspx?Id=1", "tour.aspx", "addtour.aspx", "member.aspx", "user.aspx?Id=" + member, "user.aspx?act=del&Id=" + member, "freeads.aspx", "point.aspx", "reinfo.aspx", "reshop.aspx", "retour.aspx" })
             {
                 b.Get("admin/" + page);
                 Assert.Equal("/admin/login.aspx", b.Path);
             }
+            Assert.Equal(1L, Count("Nt_Member", member));
         }
     }
 }

@@ -27,6 +27,12 @@ namespace SeldeNo.Tests
             Assert.Equal("验证码错误！", Browser.Label(SignIn(b, "admin", "admin888", "wrong"), "Err"));
             Assert.Equal("没有该用户！", Browser.Label(SignIn(b, "nobody", "admin888"), "Err"));
             Assert.Equal("密码不对！", Browser.Label(SignIn(b, "admin", "wrong"), "Err"));
+            // A code serves one try; with no session no code is right.
+            string[] again = { "TextBox1", "admin", "TextBox2", "wrong", "TextBox3", b.Captcha(), "ToLogin.x", "2", "ToLogin.y", "2" };
+            Assert.Equal("密码不对！", Browser.Label(b.PostBack("admin/login.aspx", again), "Err"));
+            again[3] = "admin888";
+            Assert.Equal("验证码错误！", Browser.Label(b.PostBack("admin/login.aspx", again), "Err"));
+            Assert.Equal("验证码错误！", Browser.Label(new Browser(site).PostBack("admin/login.aspx", again), "Err"));
             b.Get("admin/admin.aspx");
             Assert.Equal("/admin/login.aspx", b.Path);
 

@@ -48,6 +48,7 @@ namespace SeldeNo.Tests
                 "Contact", "ShowContact", "LxType", "Tel：1", "TheArea", "ShowArea", "PicPath", "upload/01/x.jpg", "Digs", 4);
             int other = site.Insert("Nt_Info", "Title", "ShowRelated", "ShTF", 1, "ClassID", cls);
             site.Insert("Nt_ReInfo", "InfoID", id, "Content", "ShowComment", "AddIp", "10.20.30.40");
+            site.Insert("Nt_ReInfo", "InfoID", id, "Content", "ShowSixComment", "AddIp", "2001:db8::7");
 
             Browser b = new Browser(site);
             string page = b.Get("show-" + id + ".aspx");
@@ -60,6 +61,8 @@ namespace SeldeNo.Tests
             Assert.Contains("<a href=show-" + other + ".aspx>ShowRelated</a>", page);
             Assert.Contains("网友 10.20.*.* 于", page);
             Assert.DoesNotContain("10.20.30.40", page);
+            Assert.Contains("ShowSixComment", page);
+            Assert.DoesNotContain("2001:db8::7", page);
             Assert.Equal(1L, site.Scalar("select Views from Nt_Info where Id=$1", id));
             b.Get("show-" + id + ".aspx");
             Assert.Equal(2L, site.Scalar("select Views from Nt_Info where Id=$1", id));
@@ -161,6 +164,7 @@ namespace SeldeNo.Tests
             Assert.DoesNotContain("FindMe shop", page);
             Assert.Contains("search.aspx?st=Info&amp;kwd=FindMe&amp;p=2", page);
             Assert.Contains("FindMe info 1</a>", b.Get("search.aspx?st=Info&kwd=FindMe&p=2"));
+            Assert.Contains("<a href=\"show-", b.Get("search.aspx?kwd=FindMe"));
             Assert.Contains("<a href=\"view-" + shop + ".aspx\" target=\"_blank\">FindMe shop</a>", b.Get("search.aspx?st=Shop&kwd=FindMe"));
             Assert.Contains("<a href=\"look-" + spot + ".aspx\" target=\"_blank\">FindMe spot</a>", b.Get("search.aspx?st=Tour&kwd=FindMe"));
         }

@@ -54,6 +54,12 @@ namespace SeldeNo.Tests
             Assert.Equal("×", Browser.Label(SignIn(b, "login.aspx", "nobody", "secret1"), "Err1"));
             Assert.Equal("×", Browser.Label(SignIn(b, "login.aspx", "loginuser", "wrong"), "Err2"));
             Assert.Null(Cookie(b, "NtMember"));
+            // A code serves one try; with no session no code is right.
+            string[] again = { "TextBox1", "loginuser", "TextBox2", "wrong", "TextBox3", b.Captcha(), "ImageButton1.x", "3", "ImageButton1.y", "3" };
+            Assert.Equal("×", Browser.Label(b.PostBack("user/login.aspx", again), "Err2"));
+            again[3] = "secret1";
+            Assert.Equal("×", Browser.Label(b.PostBack("user/login.aspx", again), "Err3"));
+            Assert.Equal("×", Browser.Label(new Browser(site).PostBack("user/login.aspx", again), "Err3"));
 
             Assert.Contains("url=logok.aspx", SignIn(b, "login.aspx", "loginuser", "secret1"));
             Assert.Equal("loginuser", Cookie(b, "NtMember"));
@@ -71,6 +77,7 @@ namespace SeldeNo.Tests
             Member("framed");
             Browser b = new Browser(site);
             Assert.Equal("验证码错误", Browser.Label(SignIn(b, "signin.aspx", "framed", "secret1", "wrong"), "Err3"));
+            Assert.Equal("验证码错误", Browser.Label(new Browser(site).PostBack("user/signin.aspx", "TextBox1", "framed", "TextBox2", "secret1", "TextBox3", "1234", "ImageButton1.x", "3", "ImageButton1.y", "3"), "Err3"));
             Assert.Equal("没有该用户", Browser.Label(SignIn(b, "signin.aspx", "ghost", "secret1"), "Err1"));
             Assert.Equal("密码错误", Browser.Label(SignIn(b, "signin.aspx", "framed", "bad"), "Err2"));
             Assert.Contains("url=signin.aspx?act=ok", SignIn(b, "signin.aspx", "framed", "secret1"));
@@ -94,6 +101,8 @@ namespace SeldeNo.Tests
             Assert.Equal("请填写完整！", Register("newbie", "secret1", "secret1", "a@b.com", ""));
             b.Captcha();
             Assert.Equal("验证码错误！", Register("newbie", "secret1", "secret1", "a@b.com", "wrong"));
+            Assert.Equal("验证码错误！", Browser.Label(new Browser(site).PostBack("user/register.aspx", "TextBox1", "newbie", "TextBox2", "secret1", "TextBox3", "secret1",
+                "TextBox4", "a@b.com", "TextBox5", "1234", "Button1", "注册"), "Err"));
             Member("takenname");
             Assert.Equal("该用户名已被注册！", Register("takenname", "secret1", "secret1", "a@b.com", b.Captcha()));
 
@@ -103,6 +112,7 @@ namespace SeldeNo.Tests
             Assert.Equal(20L, site.Scalar("select UserPoint from Nt_Member where UserName='newbie'"));
             Assert.Equal(Site.Hash("secret1"), site.Scalar("select UserPass from Nt_Member where UserName='newbie'"));
             Assert.Equal("newbie", Cookie(b, "NtMember"));
+            Assert.Contains("value=\"a@b.com\"", b.Get("user/my.aspx"));
         }
 
         [Fact]
@@ -114,6 +124,15 @@ namespace SeldeNo.Tests
                 b.Get("user/" + page + ".aspx");
                 Assert.Equal("/user/", b.Path);
             }
+
+            // Member cookies that no sign-in set count for nothing.
+            Member("forged");
+            b.Cookies.Add(new Uri(site.Url), new Cookie("NtMember", "forged"));
+            b.Cookies.Add(new Uri(site.Url), new Cookie("NtMemID", "1"));
+            b.Get("user/my.aspx");
+            Assert.Equal("/user/", b.Path);
+            Assert.Contains("src='user/signin.aspx'", b.Get("post.aspx"));
+            Assert.Contains("src='user/signin.aspx'", b.Get("add.aspx"));
         }
 
         [Fact]
@@ -159,12 +178,12 @@ namespace SeldeNo.Tests
 
             Assert.Contains("value=\"Mine3\"", b.Get("user/edit.aspx?Id=" + ids[2]));
             Assert.Equal("请填写完整！", Browser.Label(b.Upload("user/edit.aspx?Id=" + ids[2], "FilesToUp", "", null, "TextBox1", "", "TextBox2", "x", "TextBox3", "x", "TextBox4", "x", "Button1", "保存"), "Err"));
-            b.Upload("user/edit.aspx?Id=" + ids[2], "FilesToUp", "photo.jpg", new byte[] { 1, 2, 3 }, "TextBox1", "Mine3 edited", "TextBox2", "line1\r\nline2",
+            b.Upload("user/edit.aspx?Id=" + ids[2], "FilesToUp", "photo.jpg", new byte[] { 1, 2, 3 }, "TextBox1", "Mine3 <b>edited</b>", "TextBox2", "line1\r\nline2",
                 "TextBox3", "you", "TextBox4", "Tel：2", "Button1", "保存");
             Assert.Equal("/user/info.aspx", b.Path);
             Assert.Equal("line1<br>line2", site.Scalar("select Content from Nt_Info where Id=$1", ids[2]));
             Assert.Matches(@"^upload/\d\d/\d+\.jpg$", (string)site.Scalar("select PicPath from Nt_Info where Id=$1", ids[2]));
-            Assert.Equal("Mine3 edited", site.Scalar("select Title from Nt_Info where Id=$1", ids[2]));
+            Assert.Equal("Mine3 &lt;b&gt;edited&lt;/b&gt;", site.Scalar("select Title from Nt_Info where Id=$1", ids[2]));
         }
 
         [Fact]
@@ -182,10 +201,10 @@ namespace SeldeNo.Tests
             Assert.Equal(0L, site.Scalar("select count(*) from Nt_Shop where Id=$1", b2));
 
             Assert.Contains("value=\"MyShopA\"", b.Get("user/modshop.aspx?Id=" + a));
-            b.Upload("user/modshop.aspx?Id=" + a, "FilesToUp", "", null, "TextBox1", "MyShopA2", "TextBox2", "c2", "TextBox3", "addr", "TextBox4", "2", "TextBox5", "8-9", "Button1", "保存");
+            b.Upload("user/modshop.aspx?Id=" + a, "FilesToUp", "", null, "TextBox1", "MyShopA<i>2</i>", "TextBox2", "c2", "TextBox3", "addr", "TextBox4", "2", "TextBox5", "8-9", "Button1", "保存");
             Assert.Equal("/user/shop.aspx", b.Path);
             Assert.Equal(0L, site.Scalar("select ShTF from Nt_Shop where Id=$1", a));
-            Assert.Equal("MyShopA2", site.Scalar("select Title from Nt_Shop where Id=$1", a));
+            Assert.Equal("MyShopA&lt;i&gt;2&lt;/i&gt;", site.Scalar("select Title from Nt_Shop where Id=$1", a));
         }
 
         [Fact]
@@ -229,10 +248,13 @@ namespace SeldeNo.Tests
             Assert.Equal(25L, site.Scalar("select UserPoint from Nt_Member where Id=$1", id));
             Assert.Equal(5L, site.ScalarIn("union", "select AddPoint from Nt_ClickIn where UserID=$1", id));
 
+            // An ad click goes to the member's own address, whatever the link says.
             string target = site.Url + "search.aspx?kwd=clicked";
+            site.Scalar("update Nt_Member set AdsUrl=$1 where Id=$2", target, id);
             b.Get("user/ckout.aspx?id=" + id + "&url=" + Uri.EscapeDataString(target));
             Assert.Equal("/search.aspx", b.Path);
-            b.Get("user/ckout.aspx?id=" + id + "&url=" + Uri.EscapeDataString(target));
+            b.Get("user/ckout.aspx?id=" + id + "&url=" + Uri.EscapeDataString(site.Url + "class-1-1.aspx"));
+            Assert.Equal("/search.aspx", b.Path);
             Assert.Equal(24L, site.Scalar("select UserPoint from Nt_Member where Id=$1", id));
             Assert.Equal("127.0.0.1", site.ScalarIn("union", "select ClickIP from Nt_ClickOut where UserID=$1", id));
 

@@ -37,6 +37,7 @@ namespace SeldeNo.Tests
                 "Address", "ViewStreet", "LxTel", "555", "TheArea", "ViewArea", "PicPath", "images/nopic.gif");
             int related = site.Insert("Nt_Shop", "Title", "ViewRelated", "ShTF", 1, "ClassID", 77);
             site.Insert("Nt_ReShop", "InfoID", id, "Content", "ViewComment", "AddIp", "10.9.8.7");
+            site.Insert("Nt_ReShop", "InfoID", id, "Content", "ViewSixComment", "AddIp", "2001:db8::7");
 
             Browser b = new Browser(site);
             string page = b.Get("view-" + id + ".aspx");
@@ -46,6 +47,8 @@ namespace SeldeNo.Tests
             Assert.Contains("class=\"ads\"", page);
             Assert.Contains("<a href=view-" + related + ".aspx>ViewRelated</a>", page);
             Assert.Contains("网友 10.9.*.* 于", page);
+            Assert.Contains("ViewSixComment", page);
+            Assert.DoesNotContain("2001:db8::7", page);
             Assert.Equal(1L, site.Scalar("select Views from Nt_Shop where Id=$1", id));
 
             int pictured = site.Insert("Nt_Shop", "Title", "ViewPictured", "ShTF", 1, "PicPath", "upload/02/p.jpg");
@@ -61,6 +64,7 @@ namespace SeldeNo.Tests
         {
             int id = site.Insert(table, "Title", "Commented" + page);
             Browser b = new Browser(site);
+            Assert.Contains("验证码输入错误", b.Post("aspx/" + page + ".aspx?action=save", "TheCode", "0", "InfoID", id.ToString(), "Content", "Refused"));
             b.Captcha();
             Assert.Contains("验证码输入错误", b.Post("aspx/" + page + ".aspx?action=save", "TheCode", "0", "InfoID", id.ToString(), "Content", "Refused"));
             string code = b.Captcha();
@@ -120,6 +124,7 @@ namespace SeldeNo.Tests
         {
             int id = site.Insert("Nt_Tour", "Title", "LookSpot", "Tickets", "20 yuan", "Traffic", "Bus 1", "Content", "LookContent", "AddRess", "LookStreet",
                 "LxTel", "777", "TheArea", "LookArea", "PicPath", "images/nopic.gif");
+            site.Insert("Nt_ReTour", "InfoID", id, "Content", "LookSixComment", "AddIp", "2001:db8::7");
             int other = site.Insert("Nt_Tour", "Title", "LookOther", "TheArea", "LookArea");
             Browser b = new Browser(site);
             string page = b.Get("look-" + id + ".aspx");
@@ -127,6 +132,8 @@ namespace SeldeNo.Tests
             Assert.Contains("<span id=\"Address\">LookStreet</span> 电话：<span id=\"LxTel\">777</span>", page);
             Assert.Contains("class=\"ads\"", page);
             Assert.Contains("<a href=look-" + other + ".aspx>LookOther</a>", page);
+            Assert.Contains("LookSixComment", page);
+            Assert.DoesNotContain("2001:db8::7", page);
             Assert.Equal(1L, site.Scalar("select Views from Nt_Tour where Id=$1", id));
             b.Get("look-999999.aspx");
             Assert.Equal("/index.aspx", b.Path);

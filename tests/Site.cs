@@ -196,10 +196,14 @@ namespace SeldeNo.Tests
             PostBack("admin/login.aspx", "TextBox1", name, "TextBox2", password, "TextBox3", code, "ToLogin.x", "2", "ToLogin.y", "2");
         }
 
+        // The cookies that signing in sets, signed with the site's key as the site signs them.
         public void SignInAs(string member, int id = 0)
         {
+            byte[] key = File.ReadAllBytes(System.IO.Path.Combine(site.Root, "App_Data", "member.key"));
+            byte[] sign = System.Security.Cryptography.HMACSHA256.HashData(key, System.Text.Encoding.UTF8.GetBytes(member + "|" + id));
             Cookies.Add(new Uri(site.Url), new Cookie("NtMember", member));
             Cookies.Add(new Uri(site.Url), new Cookie("NtMemID", id.ToString()));
+            Cookies.Add(new Uri(site.Url), new Cookie("NtMemSign", Convert.ToHexString(sign)));
         }
 
         // A postback of a form with a file input: the page's hidden fields, the file, then the given fields.

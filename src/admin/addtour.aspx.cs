@@ -104,8 +104,8 @@ namespace SeldeNo.admin
 				fileFlag+=DT.Month.ToString("0#");
 				strPic=DT.Day.ToString("0#");
 				strPic+=DT.Hour.ToString("0#");
-				strPic+=DT.Minute.ToString("##");
-				strPic+=DT.Second.ToString("##");
+				strPic+=DT.Minute.ToString("0#");
+				strPic+=DT.Second.ToString("0#");
 							
 				//文件的绝对路径
 				string theFilePath;
@@ -129,6 +129,7 @@ namespace SeldeNo.admin
 					//如果过程中有跑错误,提示上传失败
 					catch (Exception){
 						Response.Write("<script>alert('上传失败！');javascript:history.go(-1)</script>");
+						return;
 					}
 				}
 				//存放在数据库中的地址

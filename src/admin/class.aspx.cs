@@ -37,7 +37,7 @@ namespace SeldeNo.admin
 		}
 		public void DataDel(){
 			string id = Request["Id"];
-			string theURL = Request.ServerVariables["HTTP_REFERER"].ToString();
+			string theURL = Request.ServerVariables["HTTP_REFERER"] ?? "class.aspx";
 			myConnection.ConnectionString = MyConn;
 			string thesql = "delete from Nt_Class where Id = ?";
 			OleDbCommand thecmd = new OleDbCommand(thesql,myConnection);

@@ -167,20 +167,20 @@ namespace SeldeNo.admin
 				} 
 				else     
 				{
-					lnkAll.Text = lnkAll.Text + " <a href=reshop.aspx?act=search&st=" + st + "&kwd=" + kwd + "&p=" + i.ToString() + ">" + i.ToString() + "</a> ";
+					lnkAll.Text = lnkAll.Text + " <a href=reshop.aspx?act=search&st=" + st + "&kwd=" + Server.UrlEncode(kwd) + "&p=" + i.ToString() + ">" + i.ToString() + "</a> ";
 				}
 			}
 			// 首页
 			if (!ps.IsFirstPage)
 			{       
-				lnkPrev.NavigateUrl = "reshop.aspx?act=search&st=" + st + "&kwd=" + kwd + "&p="+ Convert.ToInt32(curpage - 1) +"";
-				lnkFirst.NavigateUrl = "reshop.aspx?act=search&st=" + st + "&kwd=" + kwd + "&p=1";
+				lnkPrev.NavigateUrl = "reshop.aspx?act=search&st=" + st + "&kwd=" + Server.UrlEncode(kwd) + "&p="+ Convert.ToInt32(curpage - 1) +"";
+				lnkFirst.NavigateUrl = "reshop.aspx?act=search&st=" + st + "&kwd=" + Server.UrlEncode(kwd) + "&p=1";
 			}
 			// 末页
 			if (!ps.IsLastPage)
 			{    
-				lnkNext.NavigateUrl = "reshop.aspx?act=search&st=" + st + "&kwd=" + kwd + "&p="+ Convert.ToInt32(curpage + 1) +"";
-				lnkLast.NavigateUrl = "reshop.aspx?act=search&st=" + st + "&kwd=" + kwd + "&p=" + ps.PageCount + "";
+				lnkNext.NavigateUrl = "reshop.aspx?act=search&st=" + st + "&kwd=" + Server.UrlEncode(kwd) + "&p="+ Convert.ToInt32(curpage + 1) +"";
+				lnkLast.NavigateUrl = "reshop.aspx?act=search&st=" + st + "&kwd=" + Server.UrlEncode(kwd) + "&p=" + ps.PageCount + "";
 			}  	
 			InfoList.DataSource = ps;
 			InfoList.DataBind();
@@ -198,7 +198,7 @@ namespace SeldeNo.admin
 		public void DelInfo()
 		{
 			string ID = Request["Id"];
-			string ReferUrl = Request.ServerVariables["HTTP_REFERER"].ToString(); 
+			string ReferUrl = Request.ServerVariables["HTTP_REFERER"] ?? "reshop.aspx"; 
 			myConnection.ConnectionString = MyConn;
 			string sqlDel = "delete from Nt_ReShop where Id = ?";
 			OleDbCommand myCommand = new OleDbCommand(sqlDel,myConnection);
@@ -212,7 +212,7 @@ namespace SeldeNo.admin
 		public void DelCheckInfo()
 		{
 			string ID = Request["Id"];
-			string ReferUrl = Request.ServerVariables["HTTP_REFERER"].ToString();
+			string ReferUrl = Request.ServerVariables["HTTP_REFERER"] ?? "reshop.aspx";
 			if (ID == null)
 			{
 				Response.Redirect(ReferUrl);

@@ -160,7 +160,7 @@ namespace SeldeNo.admin
 		{
 			string Id=Request["Id"];
 			string Sh=Request["Sh"];
-			string strPath=Request.ServerVariables["HTTP_REFERER"].ToString();
+			string strPath=Request.ServerVariables["HTTP_REFERER"] ?? "freeads.aspx";
 			myConnection.ConnectionString=MyConn;
 			string strSql="";
 			if(Sh=="0")
@@ -177,7 +177,7 @@ namespace SeldeNo.admin
 		public void DelAds() 
 		{
 			string Id=Request["Id"];
-			string strPath=Request.ServerVariables["HTTP_REFERER"].ToString();
+			string strPath=Request.ServerVariables["HTTP_REFERER"] ?? "freeads.aspx";
 			myConnection.ConnectionString=MyConn;
 			string strSql="update Nt_Member set AdsTitle='',AdsContent='',AdsUrl='' where Id = ?";
 			OleDbCommand myCommand=new OleDbCommand(strSql,myConnection);

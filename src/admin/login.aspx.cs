@@ -64,8 +64,9 @@ namespace SeldeNo.admin
 				Err.Text="请填写完整！";
 			else
 			{
-				if(TextBox3.Text==Session["CheckCode"].ToString())
+				if(TextBox3.Text==Convert.ToString(Session["CheckCode"]))
 				{
+					Session["CheckCode"]="";
 					string Pwd=PwdEncrypt(TextBox2.Text);
 					string StrConn=SeldeNo.NtConn.GetConnString();
 					OleDbConnection myConnection=new OleDbConnection();
@@ -82,6 +83,7 @@ namespace SeldeNo.admin
 					{
 						if (odr["UserPass"].ToString() ==Pwd) 
 						{
+							myConnection.Close();
 							if(remberme.Checked==true) 
 							{
 								Response.Cookies["NtManager"].Value=Server.UrlEncode(TextBox1.Text);
@@ -92,7 +94,6 @@ namespace SeldeNo.admin
 								Response.Cookies["NtManager"].Value="";
 								Response.Cookies["NtManager"].Expires=DateTime.Now.AddSeconds(0);
 							}
-							Session["CheckCode"]="";
 							Session["Manager"]=TextBox1.Text;
 							
 							Response.Redirect("main.aspx");
@@ -102,6 +103,7 @@ namespace SeldeNo.admin
 					}
 					else
 						Err.Text="没有该用户！";
+					myConnection.Close();
 				}
 				else
 					Err.Text="验证码错误！";

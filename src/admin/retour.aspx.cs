@@ -167,20 +167,20 @@ namespace SeldeNo.admin
 				} 
 				else     
 				{
-					lnkAll.Text = lnkAll.Text + " <a href=retour.aspx?act=search&st=" + st + "&kwd=" + kwd + "&p=" + i.ToString() + ">" + i.ToString() + "</a> ";
+					lnkAll.Text = lnkAll.Text + " <a href=retour.aspx?act=search&st=" + st + "&kwd=" + Server.UrlEncode(kwd) + "&p=" + i.ToString() + ">" + i.ToString() + "</a> ";
 				}
 			}
 			// 首页
 			if (!ps.IsFirstPage)
 			{       
-				lnkPrev.NavigateUrl = "retour.aspx?act=search&st=" + st + "&kwd=" + kwd + "&p="+ Convert.ToInt32(curpage - 1) +"";
-				lnkFirst.NavigateUrl = "retour.aspx?act=search&st=" + st + "&kwd=" + kwd + "&p=1";
+				lnkPrev.NavigateUrl = "retour.aspx?act=search&st=" + st + "&kwd=" + Server.UrlEncode(kwd) + "&p="+ Convert.ToInt32(curpage - 1) +"";
+				lnkFirst.NavigateUrl = "retour.aspx?act=search&st=" + st + "&kwd=" + Server.UrlEncode(kwd) + "&p=1";
 			}
 			// 末页
 			if (!ps.IsLastPage)
 			{    
-				lnkNext.NavigateUrl = "retour.aspx?act=search&st=" + st + "&kwd=" + kwd + "&p="+ Convert.ToInt32(curpage + 1) +"";
-				lnkLast.NavigateUrl = "retour.aspx?act=search&st=" + st + "&kwd=" + kwd + "&p=" + ps.PageCount + "";
+				lnkNext.NavigateUrl = "retour.aspx?act=search&st=" + st + "&kwd=" + Server.UrlEncode(kwd) + "&p="+ Convert.ToInt32(curpage + 1) +"";
+				lnkLast.NavigateUrl = "retour.aspx?act=search&st=" + st + "&kwd=" + Server.UrlEncode(kwd) + "&p=" + ps.PageCount + "";
 			}  	
 			InfoList.DataSource = ps;
 			InfoList.DataBind();
@@ -199,7 +199,7 @@ namespace SeldeNo.admin
 		public void DelInfo()
 		{
 			string ID = Request["Id"];
-			string ReferUrl = Request.ServerVariables["HTTP_REFERER"].ToString(); 
+			string ReferUrl = Request.ServerVariables["HTTP_REFERER"] ?? "retour.aspx"; 
 			myConnection.ConnectionString = MyConn;
 			string sqlDel = "delete from Nt_ReTour where Id = ?";
 			OleDbCommand myCommand = new OleDbCommand(sqlDel,myConnection);
@@ -213,7 +213,7 @@ namespace SeldeNo.admin
 		public void DelCheckInfo()
 		{
 			string ID = Request["Id"];
-			string ReferUrl = Request.ServerVariables["HTTP_REFERER"].ToString();
+			string ReferUrl = Request.ServerVariables["HTTP_REFERER"] ?? "retour.aspx";
 			if (ID == null)
 			{
 				Response.Redirect(ReferUrl);

@@ -203,7 +203,7 @@ namespace SeldeNo.admin
 			string Id;
 			Id = Request["Id"];
 			string returnpage;
-			returnpage = Request.ServerVariables["HTTP_REFERER"].ToString();
+			returnpage = Request.ServerVariables["HTTP_REFERER"] ?? "reinfo.aspx";
 
 			myConnection.ConnectionString = MyConn;
 			string strSql;
@@ -220,7 +220,7 @@ namespace SeldeNo.admin
 			string id;
 			id = Request["Id"];
 			string returnpage;
-			returnpage = Request.ServerVariables["HTTP_REFERER"].ToString();
+			returnpage = Request.ServerVariables["HTTP_REFERER"] ?? "reinfo.aspx";
    
 			if(id==null)
 			{Response.Redirect(returnpage);}

@@ -146,20 +146,20 @@ namespace SeldeNo.admin
 				} 
 				else     
 				{
-					lnkAll.Text = lnkAll.Text + " <a href=shop.aspx?act=search&st=" + st + "&kwd=" + kwd + "&p=" + i.ToString() + ">" + i.ToString() + "</a> ";
+					lnkAll.Text = lnkAll.Text + " <a href=shop.aspx?act=search&st=" + st + "&kwd=" + Server.UrlEncode(kwd) + "&p=" + i.ToString() + ">" + i.ToString() + "</a> ";
 				}
 			}
 			// 首页
 			if (!ps.IsFirstPage)
 			{       
-				lnkPrev.NavigateUrl = "shop.aspx?act=search&st=" + st + "&kwd=" + kwd + "&p="+ Convert.ToInt32(curpage - 1) +"";
-				lnkFirst.NavigateUrl = "shop.aspx?act=search&st=" + st + "&kwd=" + kwd + "&p=1";
+				lnkPrev.NavigateUrl = "shop.aspx?act=search&st=" + st + "&kwd=" + Server.UrlEncode(kwd) + "&p="+ Convert.ToInt32(curpage - 1) +"";
+				lnkFirst.NavigateUrl = "shop.aspx?act=search&st=" + st + "&kwd=" + Server.UrlEncode(kwd) + "&p=1";
 			}
 			// 末页
 			if (!ps.IsLastPage)
 			{    
-				lnkNext.NavigateUrl = "shop.aspx?act=search&st=" + st + "&kwd=" + kwd + "&p="+ Convert.ToInt32(curpage + 1) +"";
-				lnkLast.NavigateUrl = "shop.aspx?act=search&st=" + st + "&kwd=" + kwd + "&p=" + ps.PageCount + "";
+				lnkNext.NavigateUrl = "shop.aspx?act=search&st=" + st + "&kwd=" + Server.UrlEncode(kwd) + "&p="+ Convert.ToInt32(curpage + 1) +"";
+				lnkLast.NavigateUrl = "shop.aspx?act=search&st=" + st + "&kwd=" + Server.UrlEncode(kwd) + "&p=" + ps.PageCount + "";
 			}  	
 			InfoList.DataSource = ps;
 			InfoList.DataBind();

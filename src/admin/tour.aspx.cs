@@ -101,7 +101,7 @@ namespace SeldeNo.admin
         public void DataDel()
         {
 	        string Id=Request["Id"];
-            string urlReferrer = Request.ServerVariables["HTTP_REFERER"].ToString();
+            string urlReferrer = Request.ServerVariables["HTTP_REFERER"] ?? "tour.aspx";
             myConnection.ConnectionString=MyConn;
             string sql="delete from Nt_Tour where Id = ?";
             OleDbCommand DelCmd = new OleDbCommand(sql,myConnection);

@@ -30,6 +30,11 @@ namespace SeldeNo.admin
 
 		private void Page_Load(object sender, System.EventArgs e)
 		{
+            if (Session["Manager"] == null)
+            {
+                Response.Redirect("login.aspx");
+                Response.End();
+            }
             string act;
             act = Request["act"];
             if (!Page.IsPostBack)
@@ -74,7 +79,7 @@ namespace SeldeNo.admin
         public void DelInfo()
         {
 	        string Id=Request["Id"];
-            string urlReferrer = Request.ServerVariables["HTTP_REFERER"].ToString();
+            string urlReferrer = Request.ServerVariables["HTTP_REFERER"] ?? "member.aspx";
             myConnection.ConnectionString=MyConn;
             string sql="delete from Nt_Member where Id = ?";
             OleDbCommand DelCmd = new OleDbCommand(sql,myConnection);
@@ -88,7 +93,7 @@ namespace SeldeNo.admin
         public void DelCheckInfo()
         {
 	        string Id=Request["Id"];
-            string urlReferrer = Request.ServerVariables["HTTP_REFERER"].ToString();
+            string urlReferrer = Request.ServerVariables["HTTP_REFERER"] ?? "member.aspx";
             if(Id==null) Response.Redirect(urlReferrer);
             else
             {

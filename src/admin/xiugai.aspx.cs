@@ -83,7 +83,7 @@ namespace SeldeNo.admin
 		{
 			string Id=Request["Id"];
 			string sh=Request["Sh"];
-			string back=Request.ServerVariables["HTTP_REFERER"].ToString();
+			string back=Request.ServerVariables["HTTP_REFERER"] ?? "shop.aspx";
 			myConnection.ConnectionString=MyConn;
 			string myCommand="";
 			if(sh=="0")
@@ -101,7 +101,7 @@ namespace SeldeNo.admin
 		{
 			string Id=Request["Id"];
 			string tj=Request["tj"];
-			string back=Request.ServerVariables["HTTP_REFERER"].ToString();
+			string back=Request.ServerVariables["HTTP_REFERER"] ?? "shop.aspx";
 			myConnection.ConnectionString=MyConn;
 			string myCommand="";
 			if(tj=="0")
@@ -118,7 +118,7 @@ namespace SeldeNo.admin
 		public void DelInfo()
 		{
 			string Id=Request["Id"];
-			string back=Request.ServerVariables["HTTP_REFERER"].ToString();
+			string back=Request.ServerVariables["HTTP_REFERER"] ?? "shop.aspx";
 			myConnection.ConnectionString=MyConn;
 			string myCommand="delete from Nt_Shop where Id = ?";
 			OleDbCommand myResult=new OleDbCommand(myCommand,myConnection);                       
@@ -138,7 +138,7 @@ namespace SeldeNo.admin
 		public void DelCheckInfo()
 		{
 			string Id=Request["Id"];
-			string back=Request.ServerVariables["HTTP_REFERER"].ToString();
+			string back=Request.ServerVariables["HTTP_REFERER"] ?? "shop.aspx";
 			if(Id==null)
 				Response.Redirect(back);
 			else
@@ -180,7 +180,8 @@ namespace SeldeNo.admin
 			Thec.DataTextField="ClassName";
 			Thec.DataValueField="Id";
 			Thec.DataBind();
-			Thec.Items.FindByValue((ClassID)).Selected=true;
+			ListItem item=Thec.Items.FindByValue(ClassID);
+			if(item!=null) item.Selected=true;
 		}
 		#region Web Form Designer generated code
 		override protected void OnInit(EventArgs e)
@@ -239,6 +240,7 @@ namespace SeldeNo.admin
 					catch(Exception)
 					{
 						Response.Write("<script>alert('上传失败！');javascript:history.go(-1)</script>");
+						return;
 					}
 				}
 

@@ -158,14 +158,15 @@ namespace SeldeNo.aspx
             string MyConn = NtConn.GetConnString();
             OleDbConnection myConnection = new OleDbConnection();
             myConnection.ConnectionString = MyConn;
-            string sql = "select top 1 Id from Nt_Shop order by Id desc";
+            string sql = "select top 1 Id from Nt_Shop where AddUser=? order by Id desc";
             OleDbCommand myCommand = new OleDbCommand(sql, myConnection);
+            myCommand.Parameters.AddWithValue("@AddUser", Server.UrlDecode(Request.Cookies["NtMember"].Value));
             myCommand.Connection.Open();
             OleDbDataReader dr = myCommand.ExecuteReader();
             if (dr.Read())
-                Response.Redirect("../view-" + dr["Id"].ToString() + ".aspx");
+                Response.Redirect("../view-" + dr["Id"].ToString() + ".aspx", false);
             else
-                Response.Redirect("../index.aspx");
+                Response.Redirect("../index.aspx", false);
            
             myCommand.Connection.Close();
         }

@@ -72,7 +72,10 @@ namespace SeldeNo.aspx
                 ShowTemplate = ShowTemplate.Replace("[$NT_RelatedInfo$]", RelatedInfo(myData["TheArea"].ToString()));
             }
             else
+            {
+                myCommand.Connection.Close();
                 Response.Redirect("../index.aspx");
+            }
             myCommand.Connection.Close();
             ShowTemplate = ShowTemplate.Replace("[$NT_ShowMsg$]", ShowMsg(TheId));
             LiteralInfo.Text = NtConn.CopyRight(ShowTemplate);
@@ -140,7 +143,7 @@ namespace SeldeNo.aspx
                 string temp;
                 string temp1;
                 string[] array;
-                string parten = @".";
+                string parten = @".:";
                 temp = myData["AddIp"].ToString();
                 array = temp.Split(parten.ToCharArray());
                 temp1 = array[0] + "." + array[1] + ".*.*";

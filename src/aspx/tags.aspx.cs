@@ -43,7 +43,7 @@ public class tags : System.Web.UI.Page
 
   private void RepeaterDataBind() {
     string keyword   = NtConn.ReString(Request.QueryString["kwd"]);
-    string searchfor = NtConn.ReString(Request.QueryString["st"]);
+    string searchfor = NtConn.ReString(Request.QueryString["st"] ?? "");
     if (!Regex.IsMatch(searchfor ?? "","^[A-Za-z]+$")) searchfor = "Info";
 
     string LocalConnection = NtConn.GetConnString();
@@ -82,18 +82,18 @@ public class tags : System.Web.UI.Page
         lnkAll.Text += " <span class=thisPage>" + m.ToString() + "</span> ";
       }
       else {
-        lnkAll.Text += " <a href=\"search.aspx?st=" + searchfor + "&kwd=" + HttpUtility.HtmlAttributeEncode(keyword) + 
+        lnkAll.Text += " <a href=\"search.aspx?st=" + searchfor + "&kwd=" + HttpUtility.UrlEncode(keyword) + 
                        "&p=" + m.ToString() + "\">" + m.ToString() + "</a> ";
       }
     }
 
     if (!myObject.IsFirstPage) {
-      lnkPrev.NavigateUrl = "search.aspx?st=" + searchfor + "&kwd=" + keyword + 
+      lnkPrev.NavigateUrl = "search.aspx?st=" + searchfor + "&kwd=" + HttpUtility.UrlEncode(keyword) + 
                             "&p=" + Convert.ToInt32(i-1);
     }
 
     if (!myObject.IsLastPage) {
-      lnkNext.NavigateUrl = "search.aspx?st=" + searchfor + "&kwd=" + keyword + 
+      lnkNext.NavigateUrl = "search.aspx?st=" + searchfor + "&kwd=" + HttpUtility.UrlEncode(keyword) + 
                             "&p=" + Convert.ToInt32(i+1);                
     }
 
@@ -102,8 +102,8 @@ public class tags : System.Web.UI.Page
   }
 
   public string GetLink(object str) {
-    string searchfor = NtConn.ReString(Request.QueryString["st"]);
-
+    string searchfor = NtConn.ReString(Request.QueryString["st"] ?? "");
+    if (!Regex.IsMatch(searchfor,"^[A-Za-z]+$")) searchfor = "Info";
     if (searchfor=="Info") str = "show-" + str + ".aspx";
     else if (searchfor=="Shop") str = "view-" + str + ".aspx"; 
     else str = "look-" + str + ".aspx";

@@ -63,6 +63,7 @@ namespace SeldeNo.aspx
 						catch (Exception)
 						{
 							Response.Write("<script>alert('上传失败！');javascript:history.go(-1)</script>");
+							return;
 						}
 					}
 					string pat = dirUp.Replace("../","");

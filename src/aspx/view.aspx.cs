@@ -90,7 +90,7 @@ namespace SeldeNo.aspx
 		public void SaveInfos()
 		{
 			string TheCode=Request.Form["TheCode"];
-			if ((TheCode!=Session["CheckCode"].ToString())||(Session["CheckCode"].ToString()==""))
+			if ((TheCode!=Convert.ToString(Session["CheckCode"]))||(Convert.ToString(Session["CheckCode"])==""))
 			{
 				Response.Write("<script>alert('验证码输入错误！');javascript:history.go(-1)</script>");
 			}
@@ -118,6 +118,7 @@ namespace SeldeNo.aspx
 				myCommand.Connection.Close();
 				myConn.Close();
 
+				TheId=HttpUtility.UrlEncode(TheId??"");
 				Response.Write("<meta http-equiv=refresh content=3;url=../view-"+TheId+".aspx#Re>");
 				Response.Write("<div align=center style=font-size:14px><br>恭喜您！您的留言已经发送成功！系统将在三秒钟后返回！</div>");
 				Response.Write("<div align=center style=font-size:14px><br><a href=../view-"+TheId+".aspx#Re>【马上返回】</a></div>");
@@ -142,7 +143,7 @@ namespace SeldeNo.aspx
 			while (myRead.Read())
 			{
 				string qip=myRead["AddIp"].ToString();
-				string[] vip=qip.Split('.');
+				string[] vip=qip.Split('.',':');
 				string hyip;
 				hyip=vip[0]+"."+vip[1]+".*.*";
 				ReturnString=ReturnString+"<div class=Ret>"+TheNumber+"楼：网友 "+hyip+" 于 "+myRead["AddTime"].ToString()+" 说：</div>\r\n";

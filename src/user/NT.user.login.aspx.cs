@@ -91,8 +91,9 @@ namespace SeldeNo.user
 			}
 			else
 			{
-				if(TextBox3.Text==Session["CheckCode"].ToString())
+				if(TextBox3.Text==Convert.ToString(Session["CheckCode"]))
 				{
+					Session["CheckCode"]="";
 					string MD5Pwd=PwdEncrypt(TextBox2.Text);
 					string MyConn=NtConn.GetConnString();
 					OleDbConnection myConnection=new OleDbConnection();
@@ -106,11 +107,13 @@ namespace SeldeNo.user
 					{
 						if(dr["UserPass"].ToString()==MD5Pwd)
 						{
-							Session["CheckCode"]="";
 							Response.Cookies["NtMember"].Value=Server.UrlEncode(TextBox1.Text);
 							Response.Cookies["NtMember"].Expires=System.DateTime.MaxValue;
 							Response.Cookies["NtMemID"].Value=dr["Id"].ToString();
 							Response.Cookies["NtMemID"].Expires=System.DateTime.MaxValue;
+							Response.Cookies["NtMemSign"].Value=NtPublic.MemberSign(Response.Cookies["NtMember"].Value,Response.Cookies["NtMemID"].Value);
+							Response.Cookies["NtMemSign"].Expires=System.DateTime.MaxValue;
+							myConnection.Close();
 							Response.Write("<meta http-equiv=refresh content=1;url=logok.aspx>");
 							Response.Write("<iframe marginWidth='0' name='main' marginHeight='0' src='../post.aspx' frameBorder='0' width='0' scrolling='no' height='0'></iframe>");
 							Response.Write("<div style='font-size:12px'><br>恭喜您，登陆成功！</div>");
@@ -130,6 +133,7 @@ namespace SeldeNo.user
 						Err2.Text="";
 						Err3.Text="";
 					}
+					myConnection.Close();
 				}
 				else
 				{

@@ -88,8 +88,8 @@ namespace SeldeNo.user
 				ffo+=dt.Month.ToString("0#");
 				filestr=dt.Day.ToString("0#");
 				filestr+=dt.Hour.ToString("0#");
-				filestr+=dt.Minute.ToString("##");
-				filestr+=dt.Second.ToString("##");
+				filestr+=dt.Minute.ToString("0#");
+				filestr+=dt.Second.ToString("0#");
 				string filespath="../upload/"+ffo+"/";
 				if(!System.IO.Directory.Exists(Server.MapPath(filespath)))
 				{
@@ -106,6 +106,7 @@ namespace SeldeNo.user
 					catch(Exception)
 					{
 						Response.Write("<script>alert('上传失败！');javascript:history.go(-1)</script>");
+						return;
 					}
 				}
 				filesPath=filespath.Replace("../","");
@@ -129,7 +130,7 @@ namespace SeldeNo.user
 				sql+=",AddIp=?,ShTF=0,AddTime=Now where AddUser=? and Id = ?";
 			}
 			OleDbCommand cmd=new OleDbCommand(sql,myConnection);
-			cmd.Parameters.AddWithValue("@Title",TextBox1.Text);
+			cmd.Parameters.AddWithValue("@Title",NtPublic.ReWords(TextBox1.Text));
 			if(filesPath!="")
 			{
 				cmd.Parameters.AddWithValue("@PicPath",filesPath);

@@ -76,7 +76,7 @@ namespace SeldeNo.user
 			}
 			else
 			{
-				if(TextBox5.Text==Session["CheckCode"].ToString())
+				if(TextBox5.Text==Convert.ToString(Session["CheckCode"]))
 				{
 					Session["CheckCode"]="";
 					//密码加密
@@ -96,6 +96,7 @@ namespace SeldeNo.user
 					if(dr.Read())
 					{
 						Err.Text="该用户名已被注册！";
+						cmd0.Connection.Close();
 					}
 					else
 					{
@@ -140,6 +141,9 @@ namespace SeldeNo.user
 			Response.Cookies["NtMember"].Expires=System.DateTime.MaxValue;
 			Response.Cookies["NtMemID"].Value=dr["Id"].ToString();
 			Response.Cookies["NtMemID"].Expires=System.DateTime.MaxValue;
+			Response.Cookies["NtMemSign"].Value=NtPublic.MemberSign(Response.Cookies["NtMember"].Value,Response.Cookies["NtMemID"].Value);
+			Response.Cookies["NtMemSign"].Expires=System.DateTime.MaxValue;
+			cmd.Connection.Close();
 			Response.Write("<meta http-equiv=refresh content=1;url=register.aspx?act=ok>");
 			Response.Write("<iframe marginWidth='0' name='main' marginHeight='0' src='../post.aspx' frameBorder='0' width='0' scrolling='no' height='0'></iframe>");
 			Response.Write("<div style='font-size:14px;text-align:center'><br><br>恭喜您，注册成功！系统正在返回..</div>");
@@ -149,6 +153,7 @@ namespace SeldeNo.user
 			else
 			{
 				Err.Text="注册失败！";
+				cmd.Connection.Close();
 			}
 		}		
 		//邮箱地址验证

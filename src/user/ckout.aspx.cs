@@ -25,7 +25,7 @@ namespace SeldeNo.user
 		private void CheckIP(string UserID)
 		{
 			string userip=Request.UserHostAddress;
-			string userurl=Request.QueryString["url"];
+			string userurl=AdsUrl(UserID);
 			//验证是否是相同IP
 			string ConnectPath=ConfigurationSettings.AppSettings["UnConn"]+HttpContext.Current.Server.MapPath (ConfigurationSettings.AppSettings["UnPath"])+";";
 			OleDbConnection myConnection=new OleDbConnection();
@@ -74,9 +74,22 @@ namespace SeldeNo.user
 				AddUserPoint(UserID);
 			}
 		}
+		//广告的去向：会员自己设定的网址
+		private string AdsUrl(string UserID)
+		{
+			OleDbConnection myConnection=new OleDbConnection();
+			myConnection.ConnectionString=NtConn.GetConnString();
+			OleDbCommand myCommand=new OleDbCommand("select AdsUrl from Nt_Member where Id=?",myConnection);
+			myCommand.Parameters.AddWithValue("@Id",UserID);
+			myCommand.Connection.Open();
+			OleDbDataReader myRead=myCommand.ExecuteReader();
+			string url=myRead.Read()?myRead["AdsUrl"].ToString():"../index.aspx";
+			myCommand.Connection.Close();
+			return url;
+		}
 		private void AddUserPoint(string UserID)
 		{
-			string userurl=Request.QueryString["url"];
+			string userurl=AdsUrl(UserID);
 			string ConnStr=NtConn.GetConnString();
 			OleDbConnection myConnection=new OleDbConnection();
 			myConnection.ConnectionString=ConnStr;

@@ -130,6 +130,7 @@ namespace SeldeNo.user
 						catch (Exception)
 						{
 							Response.Write("<script>alert('上传失败！');javascript:history.go(-1)</script>");
+							return;
 						}
 					}
 					pat = dirUp.Replace("../","");
@@ -154,7 +155,7 @@ namespace SeldeNo.user
 					sql=sql+",AddIp=?,AddTime=Now where AddUser=? and Id = ?";
 				}
 				OleDbCommand myCommand=new OleDbCommand(sql,myConnection);
-				myCommand.Parameters.AddWithValue("@Title",TextBox1.Text);
+				myCommand.Parameters.AddWithValue("@Title",NtPublic.ReWords(TextBox1.Text));
 				if (pat!="")
 					myCommand.Parameters.AddWithValue("@PicPath",pat);
 				myCommand.Parameters.AddWithValue("@Content",TheContext??"");

@@ -113,7 +113,7 @@ namespace SeldeNo.user
 		{
 			string TheId = Request["Id"];
 			string user=Server.UrlDecode(Request.Cookies["NtMember"].Value);
-			string ReUrl=Request.ServerVariables["HTTP_REFERER"].ToString();
+			string ReUrl=Request.ServerVariables["HTTP_REFERER"] ?? "info.aspx";
 			myConnection.ConnectionString=MyConn;
 			string sql="";
 			sql="update Nt_Info set AddTime=Now() where AddUser=? and Id = ?";
@@ -130,7 +130,7 @@ namespace SeldeNo.user
 		{
 			string TheId = Request["Id"];
 			string user=Server.UrlDecode(Request.Cookies["NtMember"].Value);
-			string ReUrl=Request.ServerVariables["HTTP_REFERER"].ToString();
+			string ReUrl=Request.ServerVariables["HTTP_REFERER"] ?? "info.aspx";
 			myConnection.ConnectionString=MyConn;
 			string sql="";
 			sql="delete from Nt_Info where AddUser=? and Id = ?";

@@ -88,7 +88,7 @@ namespace SeldeNo.user
 	{
 		string  UserId = Request["Id"] ;
 		string UserName = Server.UrlDecode(Request.Cookies["NtMember"].Value) ;	
-		string UpUrl = Request.ServerVariables["HTTP_REFERER"].ToString () ; 
+		string UpUrl = Request.ServerVariables["HTTP_REFERER"] ?? "shop.aspx" ; 
 
 		myConnection.ConnectionString = MyConn ;
 
@@ -106,7 +106,7 @@ namespace SeldeNo.user
 	{
 		string  UserId = Request["Id"] ;
 		string UserName = Server.UrlDecode(Request.Cookies["NtMember"].Value) ; 
-		string UpUrl = Request.ServerVariables["HTTP_REFERER"].ToString () ; 
+		string UpUrl = Request.ServerVariables["HTTP_REFERER"] ?? "shop.aspx" ; 
 		myConnection.ConnectionString = MyConn ;
 		string mySql ="delete from Nt_Shop where AddUser=? and Id = ?";
 			System.Data.OleDb.OleDbCommand myCommand  = new System.Data.OleDb.OleDbCommand(mySql,myConnection);

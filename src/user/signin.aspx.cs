@@ -63,8 +63,9 @@ namespace SeldeNo.user
 			}
 			else
 			{
-				if (TextBox3.Text == Session["CheckCode"].ToString ())
+				if (TextBox3.Text == Convert.ToString(Session["CheckCode"]))
 				{
+					Session["CheckCode"]="";
 					string pwd = PwdEncrypt(TextBox2.Text) ; 
 					string mConn = SeldeNo.NtConn.GetConnString ();
 					System.Data.OleDb.OleDbConnection myConnection = new System.Data.OleDb.OleDbConnection();
@@ -79,11 +80,13 @@ namespace SeldeNo.user
 					{
 						if (myDataReader["UserPass"].ToString() == pwd)
 						{
-							Session["CheckCode"]="";
 							Response.Cookies["NtMember"].Value = Server.UrlEncode(TextBox1.Text);
 							Response.Cookies["NtMember"].Expires = System.DateTime.MaxValue; //永久cookies @@@
 							Response.Cookies["NtMemID"].Value = myDataReader["Id"].ToString();
 							Response.Cookies["NtMemID"].Expires = System.DateTime.MaxValue; //永久cookies @@@
+							Response.Cookies["NtMemSign"].Value = NtPublic.MemberSign(Response.Cookies["NtMember"].Value, Response.Cookies["NtMemID"].Value);
+							Response.Cookies["NtMemSign"].Expires = System.DateTime.MaxValue;
+							myConnection.Close();
 							Response.Write ("<meta http-equiv=refresh content=1;url=signin.aspx?act=ok>") ; 
 							Response.Write("<iframe marginWidth='0' name='main' marginHeight='0' src='../post.aspx' frameBorder='0' width='0' scrolling='no' height='0'></iframe>");
 							Response.Write("<div style='font-size:14px;text-align:center'><br><br>恭喜您，登陆成功！系统正在返回..</div>"); 
@@ -103,6 +106,7 @@ namespace SeldeNo.user
 						Err2.Text  ="";
 						Err3.Text  ="" ;
 					}			
+					myConnection.Close();
 				}
 				else
 				{

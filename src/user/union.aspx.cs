@@ -35,7 +35,7 @@ namespace SeldeNo.user
 			if(myDataReader.Read())
 			{
 				string sIP=myDataReader["ClickIP"].ToString();
-				if (sIP.IndexOf(theHostAddress)!=-1)
+				if ((","+sIP+",").IndexOf(","+theHostAddress+",")!=-1)
 				{
 					myCommand.Connection.Close();
 					Response.Redirect("../index.aspx");
