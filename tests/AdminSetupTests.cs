@@ -108,6 +108,8 @@ namespace SeldeNo.Tests
             Assert.Equal((long)top, site.Scalar("select FId from " + table + " where Id=$1", under10));
             Assert.Equal(table + "Moved", site.Scalar("select ClassName from " + table + " where Id=$1", under10));
             Assert.Contains("<option selected=\"selected\" value=\"顶级分类\">", b.Get("admin/" + form + ".aspx?Id=" + top));
+            int orphan = site.Insert(table, "FId", 999999, "ClassName", table + "Orphan");
+            Assert.Contains("value=\"" + table + "Orphan\"", b.Get("admin/" + form + ".aspx?Id=" + orphan));
 
             b.Get("admin/" + list + ".aspx?FId=" + top);
             b.Get("admin/" + list + ".aspx?act=del&Id=" + child);

@@ -89,7 +89,8 @@ namespace SeldeNo.admin
 			Thec.DataBind();
 			Thec.Items.Insert(0,"顶级分类");
 			if(FId == "0") FId = "顶级分类";
-			Thec.Items.FindByValue(FId).Selected = true;
+			ListItem item = Thec.Items.FindByValue(FId);
+			if(item != null) item.Selected = true;
 		}
 
 

@@ -99,7 +99,8 @@ namespace SeldeNo.admin
 			Thec.Items.Insert(0, "顶级分类");
 			if(FId=="0")
 				FId = "顶级分类";
-			Thec.Items.FindByValue(FId).Selected=true;
+			ListItem item=Thec.Items.FindByValue(FId);
+			if(item!=null) item.Selected=true;
 		}
 
 		#region Web 窗体设计器生成的代码
