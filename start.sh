@@ -30,6 +30,8 @@ http {
   server {
     listen 127.0.0.1:$port;
     root $root;
+    # App_Data (the databases, the cookie key) is the site's own, as under IIS.
+    location ~* ^/app_data/ { return 404; }
     location / {
       include /etc/nginx/fastcgi_params;
       fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;

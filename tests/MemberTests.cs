@@ -133,6 +133,8 @@ namespace SeldeNo.Tests
             Assert.Equal("/user/", b.Path);
             Assert.Contains("src='user/signin.aspx'", b.Get("post.aspx"));
             Assert.Contains("src='user/signin.aspx'", b.Get("add.aspx"));
+            b.Get("App_Data/member.key");
+            Assert.Equal(HttpStatusCode.NotFound, b.Last.StatusCode);
         }
 
         [Fact]
