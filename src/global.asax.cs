@@ -3,8 +3,6 @@ using System.ComponentModel;
 using System.Web;
 using System.Web.SessionState;
 using System.Text.RegularExpressions;
-using System.IO;
-using System.Security.Cryptography;
 
 namespace SeldeNo
 {
@@ -20,13 +18,7 @@ namespace SeldeNo
 		protected void Application_Start(Object sender, EventArgs e)
 		{
 			//会员 cookie 的签名密钥，首次启动时生成
-			string key = Path.Combine(HttpRuntime.AppDomainAppPath, "App_Data", "member.key");
-			if (!File.Exists(key))
-			{
-				byte[] bytes = new byte[32];
-				new RNGCryptoServiceProvider().GetBytes(bytes);
-				File.WriteAllBytes(key, bytes);
-			}
+			NtPublic.MemberKey();
 		}
  
 		protected void Session_Start(Object sender, EventArgs e)

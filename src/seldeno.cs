@@ -97,11 +97,28 @@ public class NtConn
 
         }
 
+        //会员 cookie 的签名密钥：App_Data/member.key，没有时生成，读一次
+        static byte[] memberKey;
+        public static byte[] MemberKey()
+        {
+            if (memberKey == null)
+            {
+                string file = System.IO.Path.Combine(System.Web.HttpRuntime.AppDomainAppPath, "App_Data", "member.key");
+                if (!System.IO.File.Exists(file))
+                {
+                    byte[] bytes = new byte[32];
+                    new System.Security.Cryptography.RNGCryptoServiceProvider().GetBytes(bytes);
+                    System.IO.File.WriteAllBytes(file, bytes);
+                }
+                memberKey = System.IO.File.ReadAllBytes(file);
+            }
+            return memberKey;
+        }
+
         //会员 cookie 的签名：名字与编号以站点密钥计算
         public static string MemberSign(string name, string id)
         {
-            byte[] key = System.IO.File.ReadAllBytes(System.IO.Path.Combine(System.Web.HttpRuntime.AppDomainAppPath, "App_Data", "member.key"));
-            byte[] hash = new System.Security.Cryptography.HMACSHA256(key).ComputeHash(Encoding.UTF8.GetBytes(name + "|" + id));
+            byte[] hash = new System.Security.Cryptography.HMACSHA256(MemberKey()).ComputeHash(Encoding.UTF8.GetBytes(name + "|" + id));
             return BitConverter.ToString(hash).Replace("-", "");
         }
 
