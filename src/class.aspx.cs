@@ -103,15 +103,13 @@ namespace SeldeNo
                 page = 1;
             objPds.CurrentPageIndex = page - 1;
             //页码代码
-            int pageNumber = int.Parse(page.ToString());
-            int pageCount = int.Parse(objPds.PageCount.ToString());
-            for (int i = pageNumber - 4; i <= pageNumber + 4; i++)
+            for (int i = page - 4; i <= page + 4; i++)
             {
                 if (i < 1)
                     lnkAll.Text = "";
-                else if (i > pageCount)
+                else if (i > objPds.PageCount)
                     lnkAll.Text = lnkAll.Text;
-                else if (i == pageNumber)
+                else if (i == page)
                 {
                     lnkAll.Text += " <span class=thisPage>" + i + "</span> ";
                 }
@@ -120,9 +118,9 @@ namespace SeldeNo
             }
 
             if (!objPds.IsFirstPage)
-                lnkPrev.NavigateUrl = "class-" + TheId + "-" + Convert.ToInt32(page - 1) + ".aspx";
+                lnkPrev.NavigateUrl = "class-" + TheId + "-" + (page - 1) + ".aspx";
             if (!objPds.IsLastPage)
-                lnkNext.NavigateUrl = "class-" + TheId + "-" + Convert.ToInt32(page + 1) + ".aspx";
+                lnkNext.NavigateUrl = "class-" + TheId + "-" + (page + 1) + ".aspx";
             InfoList.DataSource = objPds;
             InfoList.DataBind();
         }

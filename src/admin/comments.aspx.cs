@@ -80,19 +80,17 @@ namespace SeldeNo.admin
 			lblPageCount.Text = ps.PageCount.ToString();                       
 			RCount.Text = ps.DataSourceCount.ToString(); 
 			//显示相应的页码
-			int a = int.Parse(curpage.ToString()); 
-			int b = int.Parse(ps.PageCount.ToString());
-			for (int i=a-4; i<=a+4; i++)
+			for (int i=curpage-4; i<=curpage+4; i++)
 			{
 				if (i < 1)       
 				{
 					lnkAll.Text = "";
 				}
-				else if (i> b)  
+				else if (i> ps.PageCount)  
 				{
 					lnkAll.Text = lnkAll.Text;
 				}  
-				else if (i==a)   
+				else if (i==curpage)   
 				{
 					lnkAll.Text = lnkAll.Text + " <span class=thisPage>" + i.ToString() + "</span> ";
 				} 
@@ -104,14 +102,14 @@ namespace SeldeNo.admin
 			// 首页
 			if (!ps.IsFirstPage)
 			{       
-				lnkPrev.NavigateUrl = "reshop.aspx?p="+ Convert.ToInt32(curpage - 1) +"";
+				lnkPrev.NavigateUrl = "reshop.aspx?p="+ (curpage - 1);
 				lnkFirst.NavigateUrl = "reshop.aspx?p=1";
 			}
 			// 末页
 			if (!ps.IsLastPage)
 			{    
-				lnkNext.NavigateUrl = "reshop.aspx?p="+ Convert.ToInt32(curpage + 1) +"";
-				lnkLast.NavigateUrl = "reshop.aspx?p=" + ps.PageCount + "";
+				lnkNext.NavigateUrl = "reshop.aspx?p="+ (curpage + 1);
+				lnkLast.NavigateUrl = "reshop.aspx?p=" + ps.PageCount;
 			}  	
 			InfoList.DataSource = ps;
 			InfoList.DataBind();
@@ -149,19 +147,17 @@ namespace SeldeNo.admin
 			lblPageCount.Text = ps.PageCount.ToString();                       
 			RCount.Text = ps.DataSourceCount.ToString(); 
 			//显示相应的页码
-			int a = int.Parse(curpage.ToString()); 
-			int b = int.Parse(ps.PageCount.ToString());
-			for (int i=a-4; i<=a+4; i++)
+			for (int i=curpage-4; i<=curpage+4; i++)
 			{
 				if (i < 1)       
 				{
 					lnkAll.Text = "";
 				}
-				else if (i> b)  
+				else if (i> ps.PageCount)  
 				{
 					lnkAll.Text = lnkAll.Text;
 				}  
-				else if (i==a)   
+				else if (i==curpage)   
 				{
 					lnkAll.Text = lnkAll.Text + " <span class=thisPage>" + i.ToString() + "</span> ";
 				} 
@@ -173,14 +169,14 @@ namespace SeldeNo.admin
 			// 首页
 			if (!ps.IsFirstPage)
 			{       
-				lnkPrev.NavigateUrl = "reshop.aspx?act=search&st=" + st + "&kwd=" + Server.UrlEncode(kwd) + "&p="+ Convert.ToInt32(curpage - 1) +"";
+				lnkPrev.NavigateUrl = "reshop.aspx?act=search&st=" + st + "&kwd=" + Server.UrlEncode(kwd) + "&p="+ (curpage - 1);
 				lnkFirst.NavigateUrl = "reshop.aspx?act=search&st=" + st + "&kwd=" + Server.UrlEncode(kwd) + "&p=1";
 			}
 			// 末页
 			if (!ps.IsLastPage)
 			{    
-				lnkNext.NavigateUrl = "reshop.aspx?act=search&st=" + st + "&kwd=" + Server.UrlEncode(kwd) + "&p="+ Convert.ToInt32(curpage + 1) +"";
-				lnkLast.NavigateUrl = "reshop.aspx?act=search&st=" + st + "&kwd=" + Server.UrlEncode(kwd) + "&p=" + ps.PageCount + "";
+				lnkNext.NavigateUrl = "reshop.aspx?act=search&st=" + st + "&kwd=" + Server.UrlEncode(kwd) + "&p="+ (curpage + 1);
+				lnkLast.NavigateUrl = "reshop.aspx?act=search&st=" + st + "&kwd=" + Server.UrlEncode(kwd) + "&p=" + ps.PageCount;
 			}  	
 			InfoList.DataSource = ps;
 			InfoList.DataBind();

@@ -64,26 +64,23 @@ namespace SeldeNo.admin
 			lblPageCount.Text = pds.PageCount.ToString();
 			RCount.Text=pds.DataSourceCount.ToString();
 
-			int TotalPagenum=int.Parse(curpage.ToString()); //得到当前页码
-			int n=int.Parse(pds.PageCount.ToString());//得到总页数
-			
-			for(int i=TotalPagenum-4;i<=TotalPagenum+4;i++) 
+			for(int i=curpage-4;i<=curpage+4;i++) 
 			{
 				if(i<1) lnkAll.Text="";
-				else if(i>n) lnkAll.Text=lnkAll.Text;
-				else if(i==TotalPagenum) lnkAll.Text+=" <span class=thisPage>"+i.ToString()+"</span> ";
+				else if(i>pds.PageCount) lnkAll.Text=lnkAll.Text;
+				else if(i==curpage) lnkAll.Text+=" <span class=thisPage>"+i.ToString()+"</span> ";
 				else lnkAll.Text+=" <a href=info.aspx?t="+tParam+"&p="+i.ToString()+">"+i.ToString()+"</a> ";
 			}
 
 			if(!pds.IsFirstPage)
 			{
-				lnkPrev.NavigateUrl="info.aspx?t="+tParam+"&p="+Convert.ToInt32(curpage-1);
+				lnkPrev.NavigateUrl="info.aspx?t="+tParam+"&p="+(curpage-1);
 				lnkFirst.NavigateUrl="info.aspx?t="+tParam+"&p=1";
 			}
 
 			if(!pds.IsLastPage) 
 			{
-				lnkNext.NavigateUrl="info.aspx?t="+tParam+"&p="+Convert.ToInt32(curpage+1);
+				lnkNext.NavigateUrl="info.aspx?t="+tParam+"&p="+(curpage+1);
 				lnkLast.NavigateUrl="info.aspx?t="+tParam+"&p="+pds.PageCount;
 			}
 
@@ -128,26 +125,23 @@ namespace SeldeNo.admin
 			lblPageCount.Text = pds.PageCount.ToString();
 			RCount.Text=pds.DataSourceCount.ToString();
 
-			int TotalPagenum=int.Parse(curpage.ToString()); //得到当前页码
-			int n=int.Parse(pds.PageCount.ToString());//得到总页数
-			
-			for(int i=TotalPagenum-4;i<=TotalPagenum+4;i++) 
+			for(int i=curpage-4;i<=curpage+4;i++) 
 			{
 				if(i<1) lnkAll.Text="";
-				else if(i>n) lnkAll.Text=lnkAll.Text;
-				else if(i==TotalPagenum) lnkAll.Text+=" <span class=thisPage>"+i.ToString()+"</span> ";
+				else if(i>pds.PageCount) lnkAll.Text=lnkAll.Text;
+				else if(i==curpage) lnkAll.Text+=" <span class=thisPage>"+i.ToString()+"</span> ";
 				else lnkAll.Text+=" <a href=info.aspx?act=search&st="+stParam+"&kwd="+kwdParam+"&p="+i.ToString()+">"+i.ToString()+"</a> ";
 			}
 
 			if(!pds.IsFirstPage)
 			{
-				lnkPrev.NavigateUrl="info.aspx?act=search&st="+stParam+"&kwd="+kwdParam+"&p="+Convert.ToInt32(curpage-1);
+				lnkPrev.NavigateUrl="info.aspx?act=search&st="+stParam+"&kwd="+kwdParam+"&p="+(curpage-1);
 				lnkFirst.NavigateUrl="info.aspx?act=search&st="+stParam+"&kwd="+kwdParam+"&p=1";
 			}
 
 			if(!pds.IsLastPage) 
 			{
-				lnkNext.NavigateUrl="info.aspx?act=search&st="+stParam+"&kwd="+kwdParam+"&p="+Convert.ToInt32(curpage+1);
+				lnkNext.NavigateUrl="info.aspx?act=search&st="+stParam+"&kwd="+kwdParam+"&p="+(curpage+1);
 				lnkLast.NavigateUrl="info.aspx?act=search&st="+stParam+"&kwd="+kwdParam+"&p="+pds.PageCount;
 			}
 

@@ -61,26 +61,23 @@ namespace SeldeNo.admin
 			lblPageCount.Text = pds.PageCount.ToString();
 			RCount.Text=pds.DataSourceCount.ToString();
 
-			int TotalPagenum=int.Parse(curpage.ToString()); //得到当前页码
-			int n=int.Parse(pds.PageCount.ToString());//得到总页数
-			
-			for(int i=TotalPagenum-4;i<=TotalPagenum+4;i++) 
+			for(int i=curpage-4;i<=curpage+4;i++) 
 			{
 				if(i<1) lnkAll.Text="";
-				else if(i>n) lnkAll.Text=lnkAll.Text;
-				else if(i==TotalPagenum) lnkAll.Text+=" <span class=thisPage>"+i.ToString()+"</span> ";
+				else if(i>pds.PageCount) lnkAll.Text=lnkAll.Text;
+				else if(i==curpage) lnkAll.Text+=" <span class=thisPage>"+i.ToString()+"</span> ";
 				else lnkAll.Text+=" <a href=member.aspx?p="+i.ToString()+">"+i.ToString()+"</a> ";
 			}
 
 			if(!pds.IsFirstPage)
 			{
-				lnkPrev.NavigateUrl="member.aspx?p="+Convert.ToInt32(curpage-1);
+				lnkPrev.NavigateUrl="member.aspx?p="+(curpage-1);
 				lnkFirst.NavigateUrl="member.aspx?p=1";
 			}
 
 			if(!pds.IsLastPage) 
 			{
-				lnkNext.NavigateUrl="member.aspx?p="+Convert.ToInt32(curpage+1);
+				lnkNext.NavigateUrl="member.aspx?p="+(curpage+1);
 				lnkLast.NavigateUrl="member.aspx?p="+pds.PageCount;
 			}
 
@@ -125,26 +122,23 @@ namespace SeldeNo.admin
 			lblPageCount.Text = pds.PageCount.ToString();
 			RCount.Text=pds.DataSourceCount.ToString();
 
-			int TotalPagenum=int.Parse(curpage.ToString()); //得到当前页码
-			int n=int.Parse(pds.PageCount.ToString());//得到总页数
-			
-			for(int i=TotalPagenum-4;i<=TotalPagenum+4;i++) 
+			for(int i=curpage-4;i<=curpage+4;i++) 
 			{
 				if(i<1) lnkAll.Text="";
-				else if(i>n) lnkAll.Text=lnkAll.Text;
-				else if(i==TotalPagenum) lnkAll.Text+=" <span class=thisPage>"+i.ToString()+"</span> ";
+				else if(i>pds.PageCount) lnkAll.Text=lnkAll.Text;
+				else if(i==curpage) lnkAll.Text+=" <span class=thisPage>"+i.ToString()+"</span> ";
 				else lnkAll.Text+=" <a href=member.aspx?act=search&st="+stParam+"&kwd="+kwdParam+"&p="+i.ToString()+">"+i.ToString()+"</a> ";
 			}
 
 			if(!pds.IsFirstPage)
 			{
-				lnkPrev.NavigateUrl="member.aspx?act=search&st="+stParam+"&kwd="+kwdParam+"&p="+Convert.ToInt32(curpage-1);
+				lnkPrev.NavigateUrl="member.aspx?act=search&st="+stParam+"&kwd="+kwdParam+"&p="+(curpage-1);
 				lnkFirst.NavigateUrl="member.aspx?act=search&st="+stParam+"&kwd="+kwdParam+"&p=1";
 			}
 
 			if(!pds.IsLastPage) 
 			{
-				lnkNext.NavigateUrl="member.aspx?act=search&st="+stParam+"&kwd="+kwdParam+"&p="+Convert.ToInt32(curpage+1);
+				lnkNext.NavigateUrl="member.aspx?act=search&st="+stParam+"&kwd="+kwdParam+"&p="+(curpage+1);
 				lnkLast.NavigateUrl="member.aspx?act=search&st="+stParam+"&kwd="+kwdParam+"&p="+pds.PageCount;
 			}
 

@@ -68,15 +68,13 @@ namespace SeldeNo.admin
 
 
 			//分页
-			int CurPageVar = int.Parse(CurPage.ToString());
-			int AllPageVar = int.Parse(Pager.PageCount.ToString());
-			for(int a=CurPageVar-4;a<=CurPageVar+4;a++)
+			for(int a=CurPage-4;a<=CurPage+4;a++)
 			{
 				if(a<1)
 					lnkAll.Text = "";
-				else if(a>AllPageVar)
+				else if(a>Pager.PageCount)
 					lnkAll.Text = lnkAll.Text ;
-				else if(a==CurPageVar)
+				else if(a==CurPage)
 					lnkAll.Text = lnkAll.Text + " <span class=thisPage>"+a+"</span> ";
 				else
 					lnkAll.Text = lnkAll.Text + " <a href=point.aspx?p="+a+">"+a+"</a> ";
@@ -84,13 +82,13 @@ namespace SeldeNo.admin
  
 			if(!Pager.IsFirstPage)
 			{
-				lnkPrev.NavigateUrl = "point.aspx?p="+Convert.ToInt32(CurPage-1);
+				lnkPrev.NavigateUrl = "point.aspx?p="+(CurPage-1);
 				lnkFirst.NavigateUrl = "point.aspx?p=1";
 			}
 
 			if(!Pager.IsLastPage)
 			{
-				lnkNext.NavigateUrl = "point.aspx?p="+Convert.ToInt32(CurPage+1);
+				lnkNext.NavigateUrl = "point.aspx?p="+(CurPage+1);
 				lnkLast.NavigateUrl = "point.aspx?p="+Pager.PageCount;
 			}		
 
@@ -139,15 +137,13 @@ namespace SeldeNo.admin
 			RCount.Text=Pager.DataSourceCount.ToString();
 
 			//分页
-			int CurPageVar = int.Parse(CurPage.ToString());
-			int AllPageVar = int.Parse(Pager.PageCount.ToString());
-			for(int a=CurPageVar-4;a<=CurPageVar+4;a++)
+			for(int a=CurPage-4;a<=CurPage+4;a++)
 			{
 				if(a<1)
 					lnkAll.Text = "";
-				else if(a>AllPageVar)
+				else if(a>Pager.PageCount)
 					lnkAll.Text = lnkAll.Text ;
-				else if(a==CurPageVar)
+				else if(a==CurPage)
 					lnkAll.Text = lnkAll.Text + " <span class=thisPage>"+a+"</span> ";
 				else
 					lnkAll.Text = lnkAll.Text + " <a href=point.aspx?act=search&kwd="+kwd+"&p="+a+">"+a+"</a> ";
@@ -155,13 +151,13 @@ namespace SeldeNo.admin
  
 			if(!Pager.IsFirstPage)
 			{
-				lnkPrev.NavigateUrl = "point.aspx?act=search&kwd="+kwd+"&p="+Convert.ToInt32(CurPage-1);
+				lnkPrev.NavigateUrl = "point.aspx?act=search&kwd="+kwd+"&p="+(CurPage-1);
 				lnkFirst.NavigateUrl = "point.aspx?act=search&kwd="+kwd+"&p=1";
 			}
 
 			if(!Pager.IsLastPage)
 			{
-				lnkNext.NavigateUrl = "point.aspx?act=search&kwd="+kwd+"&p="+Convert.ToInt32(CurPage+1);
+				lnkNext.NavigateUrl = "point.aspx?act=search&kwd="+kwd+"&p="+(CurPage+1);
 				lnkLast.NavigateUrl = "point.aspx?act=search&kwd="+kwd+"&p="+Pager.PageCount;
 			}		
 

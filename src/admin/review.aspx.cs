@@ -81,15 +81,13 @@ namespace SeldeNo.admin
 			RCount.Text=Pager.DataSourceCount.ToString();
 
 			//分页
-			int CurPageVar = int.Parse(CurPage.ToString());
-			int AllPageVar = int.Parse(Pager.PageCount.ToString());
-			for(int a=CurPageVar-4;a<=CurPageVar+4;a++)
+			for(int a=CurPage-4;a<=CurPage+4;a++)
 			{
 				if(a<1)
 					lnkAll.Text = "";
-				else if(a>AllPageVar)
+				else if(a>Pager.PageCount)
 					lnkAll.Text = lnkAll.Text ;
-				else if(a==CurPageVar)
+				else if(a==CurPage)
 					lnkAll.Text = lnkAll.Text + " <span class=thisPage>"+a+"</span> ";
 				else
 					lnkAll.Text = lnkAll.Text + " <a href=reinfo.aspx?p="+a+">"+a+"</a> ";
@@ -97,13 +95,13 @@ namespace SeldeNo.admin
  
 			if(!Pager.IsFirstPage)
 			{
-				lnkPrev.NavigateUrl = "reinfo.aspx?p="+Convert.ToInt32(CurPage-1);
+				lnkPrev.NavigateUrl = "reinfo.aspx?p="+(CurPage-1);
 				lnkFirst.NavigateUrl = "reinfo.aspx?p=1";
 			}
 
 			if(!Pager.IsLastPage)
 			{
-				lnkNext.NavigateUrl = "reinfo.aspx?p="+Convert.ToInt32(CurPage+1);
+				lnkNext.NavigateUrl = "reinfo.aspx?p="+(CurPage+1);
 				lnkLast.NavigateUrl = "reinfo.aspx?p="+Pager.PageCount;
 			}		
 
@@ -152,15 +150,13 @@ namespace SeldeNo.admin
 			RCount.Text=Pager.DataSourceCount.ToString();
 
 			//分页
-			int CurPageVar = int.Parse(CurPage.ToString());
-			int AllPageVar = int.Parse(Pager.PageCount.ToString());
-			for(int a=CurPageVar-4;a<=CurPageVar+4;a++)
+			for(int a=CurPage-4;a<=CurPage+4;a++)
 			{
 				if(a<1)
 					lnkAll.Text = "";
-				else if(a>AllPageVar)
+				else if(a>Pager.PageCount)
 					lnkAll.Text = lnkAll.Text ;
-				else if(a==CurPageVar)
+				else if(a==CurPage)
 					lnkAll.Text = lnkAll.Text + " <span class=thisPage>"+a+"</span> ";
 				else
 					lnkAll.Text = lnkAll.Text + " <a href=\"reinfo.aspx?act=search&amp;st="+HttpUtility.HtmlAttributeEncode(stArg)+"&amp;kwd="+HttpUtility.HtmlAttributeEncode(kwdArg)+"&amp;p="+a+"\">"+a+"</a> ";
@@ -168,13 +164,13 @@ namespace SeldeNo.admin
  
 			if(!Pager.IsFirstPage)
 			{
-				lnkPrev.NavigateUrl = "reinfo.aspx?act=search&st="+stArg+"&kwd="+kwdArg+"&p="+Convert.ToInt32(CurPage-1);
+				lnkPrev.NavigateUrl = "reinfo.aspx?act=search&st="+stArg+"&kwd="+kwdArg+"&p="+(CurPage-1);
 				lnkFirst.NavigateUrl = "reinfo.aspx?act=search&st="+stArg+"&kwd="+kwdArg+"&p=1";
 			}
 
 			if(!Pager.IsLastPage)
 			{
-				lnkNext.NavigateUrl = "reinfo.aspx?act=search&st="+stArg+"&kwd="+kwdArg+"&p="+Convert.ToInt32(CurPage+1);
+				lnkNext.NavigateUrl = "reinfo.aspx?act=search&st="+stArg+"&kwd="+kwdArg+"&p="+(CurPage+1);
 				lnkLast.NavigateUrl = "reinfo.aspx?act=search&st="+stArg+"&kwd="+kwdArg+"&p="+Pager.PageCount;
 			}		
 

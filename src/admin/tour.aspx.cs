@@ -68,28 +68,26 @@ namespace SeldeNo.admin
             RCount.Text = pds.DataSourceCount.ToString();  //共有记录数量
             
             int i;
-            int cp = int.Parse( pageIndex.ToString()); //当前页码
-            int pc = int.Parse(pds.PageCount .ToString()) ;   //总页码
-            for (i=cp-4; i<=cp+4; i++)
+            for (i=pageIndex-4; i<=pageIndex+4; i++)
             {
                 if (i < 1)
                     lnkAll.Text = "";
-                else if (i > pc)
+                else if (i > pds.PageCount)
                     lnkAll.Text = lnkAll.Text;
-                else if (i == cp)
+                else if (i == pageIndex)
                     lnkAll.Text = lnkAll.Text + " <span class=thisPage>" + i.ToString() + "</span> ";
                 else
                     lnkAll.Text = lnkAll.Text + " <a href=tour.aspx?p=" + i.ToString() + ">" + i.ToString() + "</a> ";
             }
             if (!pds.IsFirstPage)
             {	//显示上页按钮
-                lnkPrev.NavigateUrl = "tour.aspx?p=" + Convert.ToInt32(pageIndex - 1);
+                lnkPrev.NavigateUrl = "tour.aspx?p=" + (pageIndex - 1);
                 lnkFirst.NavigateUrl = "tour.aspx?&p=1";
 
             }
             if (!pds.IsLastPage)
             {   //显示下页按钮
-                lnkNext.NavigateUrl = "tour.aspx?p=" + Convert.ToInt32(pageIndex + 1);
+                lnkNext.NavigateUrl = "tour.aspx?p=" + (pageIndex + 1);
                 lnkLast.NavigateUrl = "tour.aspx?p=" + pds.PageCount;
             }
             //绑定数据源控件

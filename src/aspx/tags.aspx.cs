@@ -66,19 +66,16 @@ public class tags : System.Web.UI.Page
     myObject.PageSize = 10;
     int i = 1;
     if (Request.QueryString["p"]!=null) i = System.Convert.ToInt32(Request.QueryString["p"]);
-    else i = 1;
     myObject.CurrentPageIndex = i-1;
 
-    int page = int.Parse(i.ToString());
-    int count = int.Parse(myObject.PageCount.ToString());
-    for (int m=page-4;m<=page+4;m++) {
+    for (int m=i-4;m<=i+4;m++) {
       if (m<1) {
         lnkAll.Text = "";
       }
-      else if (m>count) {
+      else if (m>myObject.PageCount) {
         lnkAll.Text = lnkAll.Text;
       }
-      else if (m==page) {
+      else if (m==i) {
         lnkAll.Text += " <span class=thisPage>" + m.ToString() + "</span> ";
       }
       else {
@@ -89,12 +86,12 @@ public class tags : System.Web.UI.Page
 
     if (!myObject.IsFirstPage) {
       lnkPrev.NavigateUrl = "search.aspx?st=" + searchfor + "&kwd=" + HttpUtility.UrlEncode(keyword) + 
-                            "&p=" + Convert.ToInt32(i-1);
+                            "&p=" + (i-1);
     }
 
     if (!myObject.IsLastPage) {
       lnkNext.NavigateUrl = "search.aspx?st=" + searchfor + "&kwd=" + HttpUtility.UrlEncode(keyword) + 
-                            "&p=" + Convert.ToInt32(i+1);                
+                            "&p=" + (i+1);                
     }
 
     InfoList.DataSource = myObject;

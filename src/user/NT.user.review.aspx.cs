@@ -72,19 +72,17 @@ namespace SeldeNo.user
 			CurPage=1;
 		}
 		objPds1.CurrentPageIndex=CurPage-1;
-		int CP=int.Parse(CurPage.ToString());
-		int TP=int.Parse(objPds1.PageCount.ToString());
-		for (int u=CP-4;u<=CP+4;u++)
+		for (int u=CurPage-4;u<=CurPage+4;u++)
 		{
 			if(u<1)
 			{
 				lnkAll.Text="";
 			}
-			else if (u>TP)
+			else if (u>objPds1.PageCount)
 			{
 				lnkAll.Text=lnkAll.Text;
 			}
-			else if(u==CP)
+			else if(u==CurPage)
 			{
 			lnkAll.Text+=" <span class=thisPage>"+u.ToString()+"</span> ";
 			}
@@ -95,11 +93,11 @@ namespace SeldeNo.user
 		}
 		if(!objPds1.IsFirstPage)
 		{
-			lnkPrev.NavigateUrl="reinfo.aspx?p="+Convert.ToInt32(CurPage-1);
+			lnkPrev.NavigateUrl="reinfo.aspx?p="+(CurPage-1);
 		}
 		if(!objPds1.IsLastPage)
 		{
-			lnkNext.NavigateUrl="reinfo.aspx?p="+Convert.ToInt32(CurPage+1);	
+			lnkNext.NavigateUrl="reinfo.aspx?p="+(CurPage+1);	
 		}
 		InfoList.DataSource=objPds1;
 		InfoList.DataBind();

@@ -66,15 +66,13 @@ namespace SeldeNo.user
 				curpage=1;
 			}
 			objPds.CurrentPageIndex=curpage-1;	//显示那一页的记录，注意第一页的currentpageindex为0，第二页为1，依次类推
-			int currentPage = int.Parse(curpage.ToString());
-			int totalPages = int.Parse(objPds.PageCount.ToString());
 			for (int i = curpage - 4; i <= curpage + 4; i++) 
 			{
 				if (i < 1) 
 				{
 					lnkAll.Text = "";
 				}
-				else if (i > totalPages )
+				else if (i > objPds.PageCount )
 				{
 					lnkAll.Text=lnkAll.Text;
 				}
@@ -89,11 +87,11 @@ namespace SeldeNo.user
 			}
 			if (!objPds.IsFirstPage)
 			{
-				lnkPrev.NavigateUrl="info.aspx?p="+Convert.ToInt32(curpage-1);
+				lnkPrev.NavigateUrl="info.aspx?p="+(curpage-1);
 			}
 			if (!objPds.IsLastPage)
 			{
-				lnkNext.NavigateUrl="info.aspx?p="+Convert.ToInt32(curpage+1);
+				lnkNext.NavigateUrl="info.aspx?p="+(curpage+1);
 			}
 			
 			InfoList.DataSource=objPds;

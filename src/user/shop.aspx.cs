@@ -60,19 +60,17 @@ namespace SeldeNo.user
 		else
 			CurPage = 1;
 		objPds.CurrentPageIndex = CurPage-1;
-		int CurrentPage=int.Parse(CurPage.ToString());
-		int NPage=int.Parse(objPds.PageCount.ToString());
-		for(int i=CurrentPage-4;i<=CurrentPage+4;i++)
+		for(int i=CurPage-4;i<=CurPage+4;i++)
 			if (i<1) lnkAll.Text="";	
 			else 
-				if (i>NPage) lnkAll.Text=lnkAll.Text;			
+				if (i>objPds.PageCount) lnkAll.Text=lnkAll.Text;			
 				else 
-					if(i==CurrentPage) {lnkAll.Text = lnkAll.Text+" <span class=thisPage>"+i.ToString()+"</span> ";}
+					if(i==CurPage) {lnkAll.Text = lnkAll.Text+" <span class=thisPage>"+i.ToString()+"</span> ";}
 					else {lnkAll.Text=lnkAll.Text+" <a href=shop.aspx?p="+i.ToString()+">"+i.ToString()+"</a> ";}				
 		if (!objPds.IsFirstPage)
-			lnkPrev.NavigateUrl="shop.aspx?p="+(Convert.ToInt32(CurPage-1));
+			lnkPrev.NavigateUrl="shop.aspx?p="+(CurPage-1);
 		if (!objPds.IsLastPage)
-			lnkNext.NavigateUrl="shop.aspx?p="+(Convert.ToInt32(CurPage+1));
+			lnkNext.NavigateUrl="shop.aspx?p="+(CurPage+1);
 		InfoList.DataSource= objPds;
 		InfoList.DataBind();	
 	}
