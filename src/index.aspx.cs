@@ -85,8 +85,7 @@ namespace SeldeNo
             string MyConn = NtConn.GetConnString();//数据库连接
             System.Data.OleDb.OleDbConnection myConnection = new System.Data.OleDb.OleDbConnection();
             myConnection.ConnectionString = MyConn;
-            string mySelectQuery = "";
-            mySelectQuery = "select top 7 * from Nt_Info where ShTF=1 order by TjTF desc,AddTime desc";
+            string mySelectQuery = "select top 7 * from Nt_Info where ShTF=1 order by TjTF desc,AddTime desc";
             System.Data.OleDb.OleDbCommand myCommand = new System.Data.OleDb.OleDbCommand(mySelectQuery, myConnection);
             myCommand.Connection.Open();
             System.Data.OleDb.OleDbDataReader myData = myCommand.ExecuteReader();
@@ -115,8 +114,7 @@ namespace SeldeNo
             string MyConn = NtConn.GetConnString();//数据库连接
             System.Data.OleDb.OleDbConnection myConnection = new System.Data.OleDb.OleDbConnection();
             myConnection.ConnectionString = MyConn;
-            string mySelectQuery = "";
-            mySelectQuery = "select top 5 * from Nt_Shop where ShTF=1 order by TjTF desc,AddTime desc";
+            string mySelectQuery = "select top 5 * from Nt_Shop where ShTF=1 order by TjTF desc,AddTime desc";
             System.Data.OleDb.OleDbCommand myCommand = new System.Data.OleDb.OleDbCommand(mySelectQuery, myConnection);
             myCommand.Connection.Open();
             System.Data.OleDb.OleDbDataReader myData = myCommand.ExecuteReader();
@@ -145,8 +143,7 @@ namespace SeldeNo
             string MyConn = NtConn.GetConnString();//数据库连接
             System.Data.OleDb.OleDbConnection myConnection = new System.Data.OleDb.OleDbConnection();
             myConnection.ConnectionString = MyConn;
-            string mySelectQuery = "";
-            mySelectQuery = "select top 6 * from Nt_Shop where ShTF=1 order by Id desc";
+            string mySelectQuery = "select top 6 * from Nt_Shop where ShTF=1 order by Id desc";
             System.Data.OleDb.OleDbCommand myCommand = new System.Data.OleDb.OleDbCommand(mySelectQuery, myConnection);
             myCommand.Connection.Open();
             System.Data.OleDb.OleDbDataReader myData = myCommand.ExecuteReader();
@@ -172,12 +169,10 @@ namespace SeldeNo
         {
             string TempInfo = "";
             string WebXmlCode = NtToHtml.ReadTemplate("../config/link.config", System.Text.Encoding.GetEncoding("gb2312"));//读取栏目配置文件
-            string[] StringArray;
-            StringArray = Regex.Split(WebXmlCode, "\r\n", RegexOptions.IgnoreCase);
+            string[] StringArray = Regex.Split(WebXmlCode, "\r\n", RegexOptions.IgnoreCase);
             foreach (string s1 in StringArray)
             {
-                string[] StringArray1;
-                StringArray1 = Regex.Split(s1, "=", RegexOptions.IgnoreCase);
+                string[] StringArray1 = Regex.Split(s1, "=", RegexOptions.IgnoreCase);
                 if (StringArray1.Length < 2)
                     continue;
                 TempInfo = TempInfo + "<a href=" + StringArray1[1] + " target=_blank>" + StringArray1[0] + "</a> | ";

@@ -173,8 +173,7 @@ public class show : System.Web.UI.Page
   public void AddViews(string TheId) {
     myConnection.ConnectionString = MyConn;
 
-    string mySql;
-    mySql = "update Nt_Info set Views=Views+1 where Id = ?";
+    string mySql = "update Nt_Info set Views=Views+1 where Id = ?";
     OleDbCommand myCommand = new OleDbCommand(mySql,myConnection);
     myCommand.Parameters.AddWithValue("@Id",ToId(TheId));
     myCommand.Connection.Open();

@@ -100,8 +100,7 @@ namespace SeldeNo.admin
 				//用来生成文件名
 				DateTime DT=System.DateTime.Now;
 				string strPic="";
-				string fileFlag="";
-				fileFlag+=DT.Month.ToString("0#");
+				string fileFlag = DT.Month.ToString("0#");
 				strPic=DT.Day.ToString("0#");
 				strPic+=DT.Hour.ToString("0#");
 				strPic+=DT.Minute.ToString("0#");
@@ -116,8 +115,7 @@ namespace SeldeNo.admin
 				//合成文件的文件名
 				theFilePath=theFilePath + strPic + FileExt;
 				//文件的映射路径
-				string picPath;
-				picPath=Server.MapPath(theFilePath);
+				string picPath = Server.MapPath(theFilePath);
 						
 				//如果文件存在
 				if(FilesToUp.PostedFile!=null){						

@@ -141,8 +141,7 @@ namespace SeldeNo.admin
 			myConnection.ConnectionString = MyConn;
 			//md5
 			string pass= PwdEncrypt(TextBox4.Text);
-			string thesql;
-			thesql = thesql = "insert into Nt_Admin (UserName,UserPass)";
+			string thesql = "insert into Nt_Admin (UserName,UserPass)";
 			thesql = thesql + " values (?,?)";
 			OleDbCommand thecmd = new OleDbCommand(thesql,myConnection);
 			thecmd.Parameters.AddWithValue("?", TextBox3.Text);

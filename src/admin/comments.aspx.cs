@@ -33,7 +33,7 @@ namespace SeldeNo.admin
 
 			string act = Request["act"];
 
-			if((!Page.IsPostBack))
+			if(!Page.IsPostBack)
 			{
 				switch(act)
 				{

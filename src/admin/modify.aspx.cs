@@ -28,8 +28,7 @@ namespace SeldeNo.admin
 				Response.Redirect("login.aspx");
 				Response.End();
 			} 
-			string Id;
-			Id = Request["Id"];
+			string Id = Request["Id"];
  
 			if(!this.Page.IsPostBack)
 			{
@@ -47,11 +46,9 @@ namespace SeldeNo.admin
 		
 		public void InfoBand()
 		{
-			string Id;
-			Id = Request["Id"];
+			string Id = Request["Id"];
 			myConnection.ConnectionString = MyConn;
-			string strSql;
-			strSql = "select * from Nt_Class where Id = " + Convert.ToInt32(Id);
+			string strSql = "select * from Nt_Class where Id = " + Convert.ToInt32(Id);
 			OleDbDataAdapter Adapter = new OleDbDataAdapter(strSql, myConnection);
 			DataSet ds = new DataSet(); 
 			Adapter.Fill(ds,"info");
@@ -68,8 +65,7 @@ namespace SeldeNo.admin
 		public void AddListBand()
 		{
 			myConnection.ConnectionString = MyConn;
-			string strSql;
-			strSql = "select * from Nt_Class order by TheLoc,Id";
+			string strSql = "select * from Nt_Class order by TheLoc,Id";
 			OleDbDataAdapter Adapter = new OleDbDataAdapter(strSql, myConnection);
 			DataSet ds = new DataSet(); 
 			Adapter.Fill(ds,"class");
@@ -86,8 +82,7 @@ namespace SeldeNo.admin
 		public void ModListBand(string FId)
 		{
 			myConnection.ConnectionString = MyConn;
-			string strSql;
-			strSql = "select * from Nt_Class order by TheLoc,Id";
+			string strSql = "select * from Nt_Class order by TheLoc,Id";
 			OleDbDataAdapter Adapter = new OleDbDataAdapter(strSql, myConnection);
 			DataSet ds = new DataSet(); 
 			Adapter.Fill(ds,"class");
@@ -126,8 +121,7 @@ namespace SeldeNo.admin
 
 		private void Button1_Click(object sender, System.EventArgs e)
 		{
-			string Id;
-			Id = Request["Id"];
+			string Id = Request["Id"];
 			string FId = Thec.SelectedItem.Value;
 			FId = FId.Replace("顶级分类","0");
 			

@@ -28,8 +28,7 @@ namespace SeldeNo.admin
 				Response.Redirect("login.aspx");
 				Response.End();
 			} 
-			string act;
-			act = Request["act"];
+			string act = Request["act"];
 			
 			if(act=="search")
 				RepeaterSechBind(); 
@@ -103,8 +102,7 @@ namespace SeldeNo.admin
 			OleDbConnection myConnection  = new OleDbConnection();
 			myConnection.ConnectionString = UnAccConnStr;
 
-			string kwd;
-			kwd = Request["kwd"];
+			string kwd = Request["kwd"];
 			if(kwd==null || kwd=="")
 			{
 				Response.Redirect("point.aspx");
@@ -174,8 +172,7 @@ namespace SeldeNo.admin
 
 		public string GetCheck(object str)
 		{
-			string a;
-			a=str.ToString();
+			string a = str.ToString();
 			if(a.IndexOf("-")!=-1){
 				a = "<font color=red>点出</font>";
 			}

@@ -28,8 +28,7 @@ namespace SeldeNo.admin
 				Response.Redirect("login.aspx");
 				Response.End();
 			} 
-			string act;
-			act = Request["act"];
+			string act = Request["act"];
 
 			if(!this.Page.IsPostBack)
 			{
@@ -112,10 +111,8 @@ namespace SeldeNo.admin
  
 		private void RepeaterSechBind()
 		{ 
-			string st;
-			string kwd;
-			st = Request["st"];
-			kwd = Request["kwd"];
+			string st = Request["st"];
+			string kwd = Request["kwd"];
 			if(kwd==null)
 			{
 				Response.Redirect("reinfo.aspx");
@@ -196,14 +193,11 @@ namespace SeldeNo.admin
 
 		public void DelInfo()
 		{
-			string Id;
-			Id = Request["Id"];
-			string returnpage;
-			returnpage = Request.ServerVariables["HTTP_REFERER"] ?? "reinfo.aspx";
+			string Id = Request["Id"];
+			string returnpage = Request.ServerVariables["HTTP_REFERER"] ?? "reinfo.aspx";
 
 			myConnection.ConnectionString = MyConn;
-			string strSql;
-			strSql = "delete from Nt_ReInfo where Id = "+Convert.ToInt32(Id);
+			string strSql = "delete from Nt_ReInfo where Id = "+Convert.ToInt32(Id);
 			OleDbCommand myComm = new OleDbCommand(strSql , myConnection);
 			myComm.Connection.Open();
 			myComm.ExecuteNonQuery();
@@ -213,10 +207,8 @@ namespace SeldeNo.admin
 
 		public void DelCheckInfo()
 		{
-			string id;
-			id = Request["Id"];
-			string returnpage;
-			returnpage = Request.ServerVariables["HTTP_REFERER"] ?? "reinfo.aspx";
+			string id = Request["Id"];
+			string returnpage = Request.ServerVariables["HTTP_REFERER"] ?? "reinfo.aspx";
    
 			if(id==null)
 			{Response.Redirect(returnpage);}
@@ -231,8 +223,7 @@ namespace SeldeNo.admin
 					idList += Convert.ToInt32(ids[i].Trim());
 				}
 				myConnection.ConnectionString = MyConn;
-				string strSql;
-				strSql = "delete from Nt_ReInfo where Id in ("+idList+")";
+				string strSql = "delete from Nt_ReInfo where Id in ("+idList+")";
 				OleDbCommand myComm = new OleDbCommand(strSql , myConnection);
 				myComm.Connection.Open();
 				myComm.ExecuteNonQuery();

@@ -23,7 +23,7 @@ namespace SeldeNo.admin
 				Response.Redirect("login.aspx");
 				Response.End();
 			}
-			if((!Page.IsPostBack))
+			if(!Page.IsPostBack)
 			{
 				
 				string t= Request["t"];
@@ -88,7 +88,7 @@ namespace SeldeNo.admin
 		{
 			string t= Request["t"];
 			if(!IsInFolder("../config/", t + ".config")) return;
-			string p=NtToHtml.CreateHtml(TextBox1.Text,"../config/",t + ".config",System.Text.Encoding.GetEncoding("gb2312"));
+			NtToHtml.CreateHtml(TextBox1.Text,"../config/",t + ".config",System.Text.Encoding.GetEncoding("gb2312"));
 			Literal1.Text = "<font color=red>恭喜您，修改成功！</font>";
 		}
 	}

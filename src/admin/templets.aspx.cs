@@ -21,7 +21,7 @@ namespace SeldeNo.admin
 				Response.Redirect("login.aspx");
 				Response.End();
 			}
-			if((!Page.IsPostBack))
+			if(!Page.IsPostBack)
 			{
 				string b=Request["b"];
 				if(IsInFolder("../", b))
@@ -67,7 +67,7 @@ namespace SeldeNo.admin
 		{
 			string b=Request["b"];
 			if(!IsInFolder("../", b)) return;
-			string p=NtToHtml.CreateHtml(TextBox1.Text,"../",b,System.Text.Encoding.GetEncoding("gb2312"));
+			NtToHtml.CreateHtml(TextBox1.Text,"../",b,System.Text.Encoding.GetEncoding("gb2312"));
 			Literal1.Text = "<font color=red>恭喜您，修改成功！</font>";
 		}
 	}

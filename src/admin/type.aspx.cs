@@ -24,8 +24,7 @@ namespace SeldeNo.admin
                 Response.Redirect("login.aspx");
                 Response.End();
             }
-            string act;
-            act = Request["act"];
+            string act = Request["act"];
             if (act == "del")
             {
                 DataDel();

@@ -35,8 +35,7 @@ namespace SeldeNo.admin
                 Response.Redirect("login.aspx");
                 Response.End();
             }
-            string act;
-            act = Request["act"];
+            string act = Request["act"];
             if (!Page.IsPostBack)
             {
                 switch (act)

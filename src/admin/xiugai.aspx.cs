@@ -220,8 +220,7 @@ namespace SeldeNo.admin
 				}
 				DateTime myTime=DateTime.Now;
 				string nast="";
-				string myear="";
-				myear += myTime.Month.ToString("0#");				
+				string myear = myTime.Month.ToString("0#");
 				nast=myTime.Day.ToString("0#");
 				nast+=myTime.Hour.ToString("0#");
 				nast+=myTime.Minute.ToString("0#");
@@ -276,7 +275,7 @@ namespace SeldeNo.admin
 			myResult.Connection.Open();
 			myResult.ExecuteNonQuery();
 			myResult.Connection.Close();
-			Literal1.Text="<font color=red>"+"恭喜您，修改成功！"+"</font>";
+			Literal1.Text="<font color=red>恭喜您，修改成功！</font>";
 		}
 
 		private void DropDownList1_SelectedIndexChanged(object sender, System.EventArgs e)

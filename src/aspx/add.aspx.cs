@@ -29,8 +29,7 @@ namespace SeldeNo.aspx
                 Response.Write("<iframe marginWidth='0' name='main' marginHeight='0' src='user/signin.aspx' frameBorder='0' width='550' scrolling='no' height='360'></iframe>");
                 Response.End();
             }
-            string action;
-            action = Request["action"];
+            string action = Request["action"];
             if (action == "save")
             {
                 string kickIP = NtPublic.KickIP(Request.UserHostAddress);

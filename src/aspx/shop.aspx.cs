@@ -48,8 +48,7 @@ public class shop : System.Web.UI.Page
     OleDbConnection myConnection = new OleDbConnection();
     myConnection.ConnectionString = LocalConnection;
 
-    string mySql;
-    mySql = "select * from Nt_Type where Id=?";
+    string mySql = "select * from Nt_Type where Id=?";
     OleDbCommand myCommand = new OleDbCommand(mySql,myConnection);
     myCommand.Parameters.AddWithValue("@Id",ToId(TheId));
     myCommand.Connection.Open();

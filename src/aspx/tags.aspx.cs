@@ -50,8 +50,7 @@ public class tags : System.Web.UI.Page
     OleDbConnection myConnection = new OleDbConnection();
     myConnection.ConnectionString = LocalConnection; 
 
-    string mySql;
-    mySql = "select top 1000 * from Nt_" + searchfor + " where Title like ?"; 
+    string mySql = "select top 1000 * from Nt_" + searchfor + " where Title like ?";
     mySql = mySql + " order by AddTime desc";  
 
     OleDbDataAdapter myAdapter = new OleDbDataAdapter(mySql,myConnection);

@@ -144,8 +144,7 @@ namespace SeldeNo.aspx
 			{
 				string qip=myRead["AddIp"].ToString();
 				string[] vip=qip.Split('.',':');
-				string hyip;
-				hyip=vip[0]+"."+vip[1]+".*.*";
+				string hyip = vip[0]+"."+vip[1]+".*.*";
 				ReturnString=ReturnString+"<div class=Ret>"+TheNumber+"楼：网友 "+hyip+" 于 "+myRead["AddTime"].ToString()+" 说：</div>\r\n";
 				ReturnString=ReturnString+"<div class=Rec>"+myRead["Content"].ToString()+"</div>\r\n";
 				TheNumber=TheNumber+1;

@@ -84,8 +84,7 @@ namespace SeldeNo.user
 				//按日期生成文件夹和文件名
 				DateTime dt=System.DateTime.Now;
 				string filestr="";
-				string ffo="";
-				ffo+=dt.Month.ToString("0#");
+				string ffo = dt.Month.ToString("0#");
 				filestr=dt.Day.ToString("0#");
 				filestr+=dt.Hour.ToString("0#");
 				filestr+=dt.Minute.ToString("0#");
@@ -115,8 +114,7 @@ namespace SeldeNo.user
 			string Id=Request["Id"];
 			string UserName=Server.UrlDecode(Request.Cookies["NtMember"].Value);
 			string mycontent=NtPublic.ReWords(TextBox2.Text);
-			string rvNote="";
-			rvNote = Request.UserHostAddress;
+			string rvNote = Request.UserHostAddress;
 			myConnection.ConnectionString=MyConn;
 			string sql="";
 			if(filesPath=="")

@@ -90,8 +90,7 @@ namespace SeldeNo.user
 
 		myConnection.ConnectionString = MyConn ;
 
-		string mySql  ="" ;
-		mySql = "update Nt_Shop set AddTime=Now() where AddUser=? and Id = ?";
+		string mySql = "update Nt_Shop set AddTime=Now() where AddUser=? and Id = ?";
 		System.Data.OleDb.OleDbCommand myCommand  = new System.Data.OleDb.OleDbCommand(mySql,myConnection);
 		myCommand.Parameters.Add(new System.Data.OleDb.OleDbParameter("@AddUser", UserName));
 		myCommand.Parameters.Add(new System.Data.OleDb.OleDbParameter("@Id", Convert.ToInt32(UserId)));
