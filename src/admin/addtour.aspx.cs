@@ -99,23 +99,23 @@ namespace SeldeNo.admin
 
 				//用来生成文件名
 				DateTime DT=System.DateTime.Now;
-				string strPic="";
-				string fileFlag = DT.Month.ToString("0#");
-				strPic=DT.Day.ToString("0#");
-				strPic+=DT.Hour.ToString("0#");
-				strPic+=DT.Minute.ToString("0#");
-				strPic+=DT.Second.ToString("0#");
+				string fileName="";
+				string monthDir=DT.Month.ToString("0#");
+				fileName=DT.Day.ToString("0#");
+				fileName+=DT.Hour.ToString("0#");
+				fileName+=DT.Minute.ToString("0#");
+				fileName+=DT.Second.ToString("0#");
 							
 				//文件的绝对路径
 				string theFilePath;
 				//文件(post上来的文件)相对路径
-				theFilePath="../upload/" + fileFlag + "/";
+				theFilePath="../upload/" + monthDir + "/";
 				//文件夹如果不存在,就先创建文件夹
 				if(!Directory.Exists(Server.MapPath(theFilePath))) Directory.CreateDirectory(Server.MapPath(theFilePath));
 				//合成文件的文件名
-				theFilePath=theFilePath + strPic + FileExt;
+				theFilePath=theFilePath + fileName + FileExt;
 				//文件的映射路径
-				string picPath = Server.MapPath(theFilePath);
+				string picPath=Server.MapPath(theFilePath);
 						
 				//如果文件存在
 				if(FilesToUp.PostedFile!=null){						

@@ -57,11 +57,11 @@ namespace SeldeNo.admin
 		{
 			string Id=Request["Id"];
 			myConnection.ConnectionString=MyConn;			
-			string myCommand="select * from Nt_Info where Id = ?";			
-			OleDbDataAdapter myResult=new OleDbDataAdapter(myCommand,myConnection);
-			myResult.SelectCommand.Parameters.Add(new OleDbParameter("@Id",Id));
+			string mySql="select * from Nt_Info where Id = ?";			
+			OleDbDataAdapter myCommand=new OleDbDataAdapter(mySql,myConnection);
+			myCommand.SelectCommand.Parameters.Add(new OleDbParameter("@Id",Id));
 			DataSet myds=new DataSet();
-			myResult.Fill(myds,"info");			
+			myCommand.Fill(myds,"info");			
 			dr= myds.Tables["info"].Rows[0];
 
 			TextBox1.Text=dr["TheArea"].ToString();
@@ -85,16 +85,16 @@ namespace SeldeNo.admin
 			string sh=Request["sh"];
 			string back=Request.ServerVariables["HTTP_REFERER"] ?? "info.aspx";
 			myConnection.ConnectionString=MyConn;
-			string myCommand="";
+			string mySql="";
 			if(sh=="0")
-				myCommand="update Nt_Info set ShTF=1 where Id = ?";
+				mySql="update Nt_Info set ShTF=1 where Id = ?";
 			else
-				myCommand="update Nt_Info set ShTF=0 where Id = ?";
-			OleDbCommand myResult=new OleDbCommand(myCommand,myConnection);                       
-			myResult.Parameters.Add(new OleDbParameter("@Id",Id));
-			myResult.Connection.Open();
-			myResult.ExecuteNonQuery();
-			myResult.Connection.Close();
+				mySql="update Nt_Info set ShTF=0 where Id = ?";
+			OleDbCommand myCommand=new OleDbCommand(mySql,myConnection);                       
+			myCommand.Parameters.Add(new OleDbParameter("@Id",Id));
+			myCommand.Connection.Open();
+			myCommand.ExecuteNonQuery();
+			myCommand.Connection.Close();
 			Response.Redirect(back);
 		}
 		public void TjInfo()
@@ -103,16 +103,16 @@ namespace SeldeNo.admin
 			string tj=Request["tj"];
 			string back=Request.ServerVariables["HTTP_REFERER"] ?? "info.aspx";
 			myConnection.ConnectionString=MyConn;
-			string myCommand="";
+			string mySql="";
 			if(tj=="0")
-				myCommand="update Nt_Info set TjTF=1 where Id = ?";
+				mySql="update Nt_Info set TjTF=1 where Id = ?";
 			else
-				myCommand="update Nt_Info set TjTF=0 where Id = ?";
-			OleDbCommand myResult=new OleDbCommand(myCommand,myConnection);                       
-			myResult.Parameters.Add(new OleDbParameter("@Id",Id));
-			myResult.Connection.Open();
-			myResult.ExecuteNonQuery();
-			myResult.Connection.Close();
+				mySql="update Nt_Info set TjTF=0 where Id = ?";
+			OleDbCommand myCommand=new OleDbCommand(mySql,myConnection);                       
+			myCommand.Parameters.Add(new OleDbParameter("@Id",Id));
+			myCommand.Connection.Open();
+			myCommand.ExecuteNonQuery();
+			myCommand.Connection.Close();
 			Response.Redirect(back);
 		}
 		public void DelInfo()
@@ -120,15 +120,15 @@ namespace SeldeNo.admin
 			string Id=Request["Id"];
 			string back=Request.ServerVariables["HTTP_REFERER"] ?? "info.aspx";
 			myConnection.ConnectionString=MyConn;
-			string myCommand="delete from Nt_Info where Id = ?";
-			OleDbCommand myResult=new OleDbCommand(myCommand,myConnection);                       
-			myResult.Parameters.Add(new OleDbParameter("@Id",Id));
-			myResult.Connection.Open();
-			myResult.ExecuteNonQuery();
-			myResult.Connection.Close();
+			string mySql="delete from Nt_Info where Id = ?";
+			OleDbCommand myCommand=new OleDbCommand(mySql,myConnection);                       
+			myCommand.Parameters.Add(new OleDbParameter("@Id",Id));
+			myCommand.Connection.Open();
+			myCommand.ExecuteNonQuery();
+			myCommand.Connection.Close();
 			//删除回复数据表
-			string answerCommand="delete from Nt_ReInfo where InfoID = ?";
-			OleDbCommand myAnswer=new OleDbCommand(answerCommand,myConnection);                       
+			string answerSql="delete from Nt_ReInfo where InfoID = ?";
+			OleDbCommand myAnswer=new OleDbCommand(answerSql,myConnection);                       
 			myAnswer.Parameters.Add(new OleDbParameter("@InfoID",Id));
 			myAnswer.Connection.Open();
 			myAnswer.ExecuteNonQuery();
@@ -148,17 +148,17 @@ namespace SeldeNo.admin
 				string marks="";
 				for(int i=0;i<ids.Length;i++)
 					marks+=(i==0?"?":",?");
-				string myCommand="delete from Nt_Info where Id in ("+marks+")";
-				OleDbCommand myResult=new OleDbCommand(myCommand,myConnection);                       
+				string mySql="delete from Nt_Info where Id in ("+marks+")";
+				OleDbCommand myCommand=new OleDbCommand(mySql,myConnection);                       
 				for(int i=0;i<ids.Length;i++)
-					myResult.Parameters.Add(new OleDbParameter("@Id"+i,ids[i].Trim()));
-				myResult.Connection.Open();
-				myResult.ExecuteNonQuery();
-				myResult.Connection.Close();
+					myCommand.Parameters.Add(new OleDbParameter("@Id"+i,ids[i].Trim()));
+				myCommand.Connection.Open();
+				myCommand.ExecuteNonQuery();
+				myCommand.Connection.Close();
 
 				//删除回复数据表
-				string answerCommand="delete from Nt_ReInfo where InfoID in ("+marks+")";
-				OleDbCommand myAnswer=new OleDbCommand(answerCommand,myConnection);                       
+				string answerSql="delete from Nt_ReInfo where InfoID in ("+marks+")";
+				OleDbCommand myAnswer=new OleDbCommand(answerSql,myConnection);                       
 				for(int i=0;i<ids.Length;i++)
 					myAnswer.Parameters.Add(new OleDbParameter("@InfoID"+i,ids[i].Trim()));
 				myAnswer.Connection.Open();
@@ -172,10 +172,10 @@ namespace SeldeNo.admin
 		public void DownListBand(string ClassID)
 		{
 			myConnection.ConnectionString=MyConn;			
-			string myCommand="select * from Nt_Class where FId>0 order by TheLoc,Id";			
-			OleDbDataAdapter myResult=new OleDbDataAdapter(myCommand,myConnection);
+			string mySql="select * from Nt_Class where FId>0 order by TheLoc,Id";			
+			OleDbDataAdapter myCommand=new OleDbDataAdapter(mySql,myConnection);
 			DataSet myds=new DataSet();
-			myResult.Fill(myds,"class");			
+			myCommand.Fill(myds,"class");			
 			Thec.DataSource=myds.Tables["class"].DefaultView;
 			Thec.DataTextField="ClassName";
 			Thec.DataValueField="Id";
@@ -219,16 +219,16 @@ namespace SeldeNo.admin
 					return; 
 				}
 				DateTime myTime=DateTime.Now;
-				string nast="";
-				string myear = myTime.Month.ToString("0#");
-				nast=myTime.Day.ToString("0#");
-				nast+=myTime.Hour.ToString("0#");
-				nast+=myTime.Minute.ToString("0#");
-				nast+=myTime.Second.ToString("0#");
-				string fullPath = "../upload/"+myear+"/";
+				string fileName="";
+				string monthDir=myTime.Month.ToString("0#");
+				fileName=myTime.Day.ToString("0#");
+				fileName+=myTime.Hour.ToString("0#");
+				fileName+=myTime.Minute.ToString("0#");
+				fileName+=myTime.Second.ToString("0#");
+				string fullPath = "../upload/"+monthDir+"/";
 				if(!Directory.Exists(Server.MapPath(fullPath)))
 					Directory.CreateDirectory(Server.MapPath(fullPath));
-				fullPath=fullPath+nast+fileExtension;		
+				fullPath=fullPath+fileName+fileExtension;		
 				string savePath = Server.MapPath(fullPath);
 				if(FilesToUp.PostedFile!=null)
 				{
@@ -248,33 +248,33 @@ namespace SeldeNo.admin
 			string Id=Request["Id"];
 			string content=NtPublic.ReWords(TextBox3.Text);
 			myConnection.ConnectionString=MyConn;
-			string myCommand="";
+			string mySql="";
 			if(PicPath=="")
 			{
-				myCommand="update Nt_Info set TheArea=?,Title=?,Content=?,Contact=?,LxType=?";
-				myCommand=myCommand+",AddUser=?,AddTime=?,Views=?,Digs=? where Id = ?";
+				mySql="update Nt_Info set TheArea=?,Title=?,Content=?,Contact=?,LxType=?";
+				mySql=mySql+",AddUser=?,AddTime=?,Views=?,Digs=? where Id = ?";
 			}
 			else
 			{
-				myCommand="update Nt_Info set TheArea=?,Title=?,PicPath=?,Content=?,Contact=?,LxType=?";
-				myCommand=myCommand+",AddUser=?,AddTime=?,Views=?,Digs=? where Id = ?";
+				mySql="update Nt_Info set TheArea=?,Title=?,PicPath=?,Content=?,Contact=?,LxType=?";
+				mySql=mySql+",AddUser=?,AddTime=?,Views=?,Digs=? where Id = ?";
 			}
-			OleDbCommand myResult=new OleDbCommand(myCommand,myConnection);               
-			myResult.Parameters.Add(new OleDbParameter("@TheArea",TextBox1.Text));
-			myResult.Parameters.Add(new OleDbParameter("@Title",TextBox2.Text));
+			OleDbCommand myCommand=new OleDbCommand(mySql,myConnection);               
+			myCommand.Parameters.Add(new OleDbParameter("@TheArea",TextBox1.Text));
+			myCommand.Parameters.Add(new OleDbParameter("@Title",TextBox2.Text));
 			if(PicPath!="")
-				myResult.Parameters.Add(new OleDbParameter("@PicPath",PicPath));
-			myResult.Parameters.Add(new OleDbParameter("@Content",content));
-			myResult.Parameters.Add(new OleDbParameter("@Contact",TextBox4.Text));
-			myResult.Parameters.Add(new OleDbParameter("@LxType",TextBox5.Text));
-			myResult.Parameters.Add(new OleDbParameter("@AddUser",TextBox7.Text));
-			myResult.Parameters.Add(new OleDbParameter("@AddTime",TextBox8.Text));
-			myResult.Parameters.Add(new OleDbParameter("@Views",TextBox9.Text));
-			myResult.Parameters.Add(new OleDbParameter("@Digs",TextBox10.Text));
-			myResult.Parameters.Add(new OleDbParameter("@Id",Id));
-			myResult.Connection.Open();
-			myResult.ExecuteNonQuery();
-			myResult.Connection.Close();
+				myCommand.Parameters.Add(new OleDbParameter("@PicPath",PicPath));
+			myCommand.Parameters.Add(new OleDbParameter("@Content",content));
+			myCommand.Parameters.Add(new OleDbParameter("@Contact",TextBox4.Text));
+			myCommand.Parameters.Add(new OleDbParameter("@LxType",TextBox5.Text));
+			myCommand.Parameters.Add(new OleDbParameter("@AddUser",TextBox7.Text));
+			myCommand.Parameters.Add(new OleDbParameter("@AddTime",TextBox8.Text));
+			myCommand.Parameters.Add(new OleDbParameter("@Views",TextBox9.Text));
+			myCommand.Parameters.Add(new OleDbParameter("@Digs",TextBox10.Text));
+			myCommand.Parameters.Add(new OleDbParameter("@Id",Id));
+			myCommand.Connection.Open();
+			myCommand.ExecuteNonQuery();
+			myCommand.Connection.Close();
 			Literal1.Text="<font color=red>恭喜您，修改成功！</font>";
 		}
 
@@ -284,24 +284,24 @@ namespace SeldeNo.admin
 			string ClassID=Thec.SelectedItem.Value;
 			string ParentID="";
 			myConnection.ConnectionString=MyConn;
-			string myCommand="select FId from Nt_Class where Id=?";
-			OleDbCommand myResult=new OleDbCommand(myCommand,myConnection);  
-			myResult.Parameters.Add(new OleDbParameter("@Id",ClassID));
-			myResult.Connection.Open();
-			OleDbDataReader kk=myResult.ExecuteReader();
-			if(kk.Read()) 
-				ParentID=kk["FId"].ToString();
-			myResult.Connection.Close();
+			string mySql="select FId from Nt_Class where Id=?";
+			OleDbCommand myCommand=new OleDbCommand(mySql,myConnection);  
+			myCommand.Parameters.Add(new OleDbParameter("@Id",ClassID));
+			myCommand.Connection.Open();
+			OleDbDataReader myReader=myCommand.ExecuteReader();
+			if(myReader.Read()) 
+				ParentID=myReader["FId"].ToString();
+			myCommand.Connection.Close();
 			
-			myCommand="update Nt_Info set BigClass=?,ClassID=?,ClassName=? where Id = ?";
-			myResult=new OleDbCommand(myCommand,myConnection);               
-			myResult.Parameters.Add(new OleDbParameter("@BigClass",ParentID));
-			myResult.Parameters.Add(new OleDbParameter("@ClassID",ClassID));
-			myResult.Parameters.Add(new OleDbParameter("@ClassName",Thec.SelectedItem.Text));
-			myResult.Parameters.Add(new OleDbParameter("@Id",Id));
-			myResult.Connection.Open();
-			myResult.ExecuteNonQuery();
-			myResult.Connection.Close();
+			mySql="update Nt_Info set BigClass=?,ClassID=?,ClassName=? where Id = ?";
+			myCommand=new OleDbCommand(mySql,myConnection);               
+			myCommand.Parameters.Add(new OleDbParameter("@BigClass",ParentID));
+			myCommand.Parameters.Add(new OleDbParameter("@ClassID",ClassID));
+			myCommand.Parameters.Add(new OleDbParameter("@ClassName",Thec.SelectedItem.Text));
+			myCommand.Parameters.Add(new OleDbParameter("@Id",Id));
+			myCommand.Connection.Open();
+			myCommand.ExecuteNonQuery();
+			myCommand.Connection.Close();
 		}		
 	}
 }

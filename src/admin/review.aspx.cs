@@ -53,9 +53,9 @@ namespace SeldeNo.admin
 
 		private void RepeaterDataBind()
 		{ 
-			string UnAccConnStr = NtConn.GetConnString();
+			string StrConn = NtConn.GetConnString();
 			OleDbConnection myConnection  = new OleDbConnection();
-			myConnection.ConnectionString = UnAccConnStr;
+			myConnection.ConnectionString = StrConn;
 			
 			string sql = "select * from Nt_ReInfo order by Id desc";
 			OleDbDataAdapter Adapter = new OleDbDataAdapter(sql,myConnection);
@@ -121,9 +121,9 @@ namespace SeldeNo.admin
 			string stArg = HttpUtility.UrlEncode(""+st);
 			string kwdArg = HttpUtility.UrlEncode(""+kwd);
 			
-			string UnAccConnStr = NtConn.GetConnString();
+			string StrConn = NtConn.GetConnString();
 			OleDbConnection myConnection  = new OleDbConnection();
-			myConnection.ConnectionString = UnAccConnStr;
+			myConnection.ConnectionString = StrConn;
 			string sql ="select * from Nt_ReInfo where ["+(""+st).Replace("]","]]")+"] like ? order by Id desc";
 			OleDbDataAdapter Adapter = new OleDbDataAdapter(sql,myConnection);
 			Adapter.SelectCommand.Parameters.Add(new OleDbParameter("@kwd", "%"+kwd+"%"));

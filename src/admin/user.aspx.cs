@@ -178,13 +178,13 @@ namespace SeldeNo.admin
         public string PwdEncrypt(string Pwd)
         {
             System.Security.Cryptography.MD5CryptoServiceProvider Md5EncrypPwd = new System.Security.Cryptography.MD5CryptoServiceProvider(); //实例化一个md5对像
-            byte[] asqlEncryptPwd, btEncryptPwd;
+            byte[] hashEncryptPwd, btEncryptPwd;
             btEncryptPwd = System.Text.Encoding.Default.GetBytes(Pwd);
-            asqlEncryptPwd = Md5EncrypPwd.ComputeHash(btEncryptPwd);
+            hashEncryptPwd = Md5EncrypPwd.ComputeHash(btEncryptPwd);
             Md5EncrypPwd.Clear();
             string EncryptPwd = "";
-            for (int i = 0; i < asqlEncryptPwd.Length - 1; i++)
-                EncryptPwd += asqlEncryptPwd[i].ToString("x").PadLeft(2, '0');
+            for (int i = 0; i < hashEncryptPwd.Length - 1; i++)
+                EncryptPwd += hashEncryptPwd[i].ToString("x").PadLeft(2, '0');
             return EncryptPwd;
         }
 	}

@@ -48,10 +48,10 @@ namespace SeldeNo.aspx
         //////初始化读取模板
         public void ReadTemplet()
         {
-            string a1 = NtToHtml.ReadTemplate("../templets/add.htm", System.Text.Encoding.GetEncoding("gb2312"));
-            a1 = a1.Replace("[$NT_CityList$]", GetCity());
-            a1 = a1.Replace("[$NT_ClassList$]", GetPostClass());
-            LiteralInfo.Text = a1;
+            string ViewData = NtToHtml.ReadTemplate("../templets/add.htm", System.Text.Encoding.GetEncoding("gb2312"));
+            ViewData = ViewData.Replace("[$NT_CityList$]", GetCity());
+            ViewData = ViewData.Replace("[$NT_ClassList$]", GetPostClass());
+            LiteralInfo.Text = ViewData;
         }
         //////对联动菜单类别初始化函数
         public static string GetPostClass()

@@ -22,8 +22,8 @@ namespace SeldeNo.aspx
             string MyConn = NtConn.GetConnString();//数据库连接
             System.Data.OleDb.OleDbConnection myConnection = new System.Data.OleDb.OleDbConnection();
             myConnection.ConnectionString = MyConn;
-            string updateCmd_Views = "update Nt_Info set Digs=Digs+1 where Id = ?";
-            System.Data.OleDb.OleDbCommand myCommand1 = new System.Data.OleDb.OleDbCommand(updateCmd_Views, myConnection);
+            string updateCmd_Digs = "update Nt_Info set Digs=Digs+1 where Id = ?";
+            System.Data.OleDb.OleDbCommand myCommand1 = new System.Data.OleDb.OleDbCommand(updateCmd_Digs, myConnection);
             myCommand1.Parameters.AddWithValue("@Id", TheId);
             myCommand1.Connection.Open();
             myCommand1.ExecuteNonQuery();

@@ -140,14 +140,10 @@ namespace SeldeNo.aspx
             while (myData.Read())
             {
 
-                string temp;
-                string temp1;
-                string[] array;
-                string parten = @".:";
-                temp = myData["AddIp"].ToString();
-                array = temp.Split(parten.ToCharArray());
-                temp1 = array[0] + "." + array[1] + ".*.*";
-                Temp = Temp + "<div class=Ret>" + MsgNum + "楼：网友 " + temp1 + " 于 " + myData["AddTime"].ToString() + " 说：</div>\r\n";
+                string TempIp = myData["AddIp"].ToString();
+                string[] myIp = TempIp.Split('.', ':');
+                string ReIp = myIp[0] + "." + myIp[1] + ".*.*";
+                Temp = Temp + "<div class=Ret>" + MsgNum + "楼：网友 " + ReIp + " 于 " + myData["AddTime"].ToString() + " 说：</div>\r\n";
                 Temp = Temp + "<div class=Rec>" + myData["Content"].ToString() + "</div>\r\n";
                 MsgNum++;
             }

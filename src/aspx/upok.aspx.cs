@@ -35,21 +35,20 @@ namespace SeldeNo.aspx
 				else
 				{
 					DateTime dt=DateTime.Now;
-					string tim="";
-					string path="";
-					path+=dt.Month.ToString("0#");//查询目录
-					tim=dt.Day.ToString("0#");
-					tim+=dt.Hour.ToString("0#");
-					tim+=dt.Minute.ToString("0#");
-					tim+=dt.Second.ToString("0#");
+					string fileName="";
+					string monthDir=dt.Month.ToString("0#");//查询目录
+					fileName=dt.Day.ToString("0#");
+					fileName+=dt.Hour.ToString("0#");
+					fileName+=dt.Minute.ToString("0#");
+					fileName+=dt.Second.ToString("0#");
 					//搜索文件夹
-					string dirUp = "../upload/"+path+"/";
+					string dirUp = "../upload/"+monthDir+"/";
 					if(!Directory.Exists(Server.MapPath(dirUp)))
 					{
 						Directory.CreateDirectory(Server.MapPath(dirUp));
 					}
 
-					dirUp=dirUp+tim+ext;
+					dirUp=dirUp+fileName+ext;
 					//搜索文件夹
 					string fullName=Server.MapPath(dirUp);
 					//判断文件是否选择
@@ -66,9 +65,9 @@ namespace SeldeNo.aspx
 							return;
 						}
 					}
-					string pat = dirUp.Replace("../","");
-					Response.Write("<script>parent.form1.PicPath.value='"+pat+"';</script>");
-					MsgOk.Text="上传照片：恭喜，上传成功！&nbsp;&nbsp;<a href=../"+pat+" target=_blank>点击查看</a> <a href=upfiles.aspx>重新上传</a><br><br>";
+					string picPath = dirUp.Replace("../","");
+					Response.Write("<script>parent.form1.PicPath.value='"+picPath+"';</script>");
+					MsgOk.Text="上传照片：恭喜，上传成功！&nbsp;&nbsp;<a href=../"+picPath+" target=_blank>点击查看</a> <a href=upfiles.aspx>重新上传</a><br><br>";
 
 				}
 			}

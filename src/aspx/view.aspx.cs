@@ -142,10 +142,10 @@ namespace SeldeNo.aspx
 			OleDbDataReader myRead=myCommand.ExecuteReader();
 			while (myRead.Read())
 			{
-				string qip=myRead["AddIp"].ToString();
-				string[] vip=qip.Split('.',':');
-				string hyip = vip[0]+"."+vip[1]+".*.*";
-				ReturnString=ReturnString+"<div class=Ret>"+TheNumber+"楼：网友 "+hyip+" 于 "+myRead["AddTime"].ToString()+" 说：</div>\r\n";
+				string TempIp=myRead["AddIp"].ToString();
+				string[] myIp=TempIp.Split('.',':');
+				string ReIp=myIp[0]+"."+myIp[1]+".*.*";
+				ReturnString=ReturnString+"<div class=Ret>"+TheNumber+"楼：网友 "+ReIp+" 于 "+myRead["AddTime"].ToString()+" 说：</div>\r\n";
 				ReturnString=ReturnString+"<div class=Rec>"+myRead["Content"].ToString()+"</div>\r\n";
 				TheNumber=TheNumber+1;
 			}
@@ -187,11 +187,11 @@ namespace SeldeNo.aspx
 	{
 		myConnection.ConnectionString=MyConn;
 		string sql="update Nt_Shop set Views=Views+1 where Id = ?";
-		OleDbCommand myComman=new OleDbCommand(sql,myConnection);
-		myComman.Parameters.AddWithValue("@Id",TheId);
-		myComman.Connection.Open();
-		myComman.ExecuteNonQuery();
-		myComman.Connection.Close();
+		OleDbCommand myCommand=new OleDbCommand(sql,myConnection);
+		myCommand.Parameters.AddWithValue("@Id",TheId);
+		myCommand.Connection.Open();
+		myCommand.ExecuteNonQuery();
+		myCommand.Connection.Close();
 	}
 		#region Web 窗体设计器生成的代码
 		override protected void OnInit(EventArgs e)

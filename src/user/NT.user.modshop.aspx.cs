@@ -83,19 +83,19 @@ namespace SeldeNo.user
 				}
 				//按日期生成文件夹和文件名
 				DateTime dt=System.DateTime.Now;
-				string filestr="";
-				string ffo = dt.Month.ToString("0#");
-				filestr=dt.Day.ToString("0#");
-				filestr+=dt.Hour.ToString("0#");
-				filestr+=dt.Minute.ToString("0#");
-				filestr+=dt.Second.ToString("0#");
-				string filespath="../upload/"+ffo+"/";
-				if(!System.IO.Directory.Exists(Server.MapPath(filespath)))
+				string fileName="";
+				string monthDir=dt.Month.ToString("0#");
+				fileName=dt.Day.ToString("0#");
+				fileName+=dt.Hour.ToString("0#");
+				fileName+=dt.Minute.ToString("0#");
+				fileName+=dt.Second.ToString("0#");
+				string theFilePath="../upload/"+monthDir+"/";
+				if(!System.IO.Directory.Exists(Server.MapPath(theFilePath)))
 				{
-					System.IO.Directory.CreateDirectory(Server.MapPath(filespath));
+					System.IO.Directory.CreateDirectory(Server.MapPath(theFilePath));
 				}
-				filespath=filespath+filestr+fileExtension;
-				string filesmappath = Server.MapPath(filespath);
+				theFilePath=theFilePath+fileName+fileExtension;
+				string filesmappath = Server.MapPath(theFilePath);
 				if(FilesToUp.PostedFile!=null)
 				{
 					try
@@ -108,13 +108,13 @@ namespace SeldeNo.user
 						return;
 					}
 				}
-				filesPath=filespath.Replace("../","");
+				filesPath=theFilePath.Replace("../","");
 			}
 			//更新信息
 			string Id=Request["Id"];
 			string UserName=Server.UrlDecode(Request.Cookies["NtMember"].Value);
 			string mycontent=NtPublic.ReWords(TextBox2.Text);
-			string rvNote = Request.UserHostAddress;
+			string AddIp=Request.UserHostAddress;
 			myConnection.ConnectionString=MyConn;
 			string sql="";
 			if(filesPath=="")
@@ -137,7 +137,7 @@ namespace SeldeNo.user
 			cmd.Parameters.AddWithValue("@Address",TextBox3.Text);
 			cmd.Parameters.AddWithValue("@LxTel",TextBox4.Text);
 			cmd.Parameters.AddWithValue("@OpenTime",TextBox5.Text);
-			cmd.Parameters.AddWithValue("@AddIp",rvNote);
+			cmd.Parameters.AddWithValue("@AddIp",AddIp);
 			cmd.Parameters.AddWithValue("@AddUser",UserName);
 			cmd.Parameters.AddWithValue("@Id",Convert.ToInt32(Id));
 			cmd.Connection.Open();

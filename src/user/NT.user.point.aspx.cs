@@ -50,7 +50,7 @@ namespace SeldeNo.user
 		string MyUnConn=System.Configuration.ConfigurationSettings.AppSettings["UnConn"]+System.Web.HttpContext.Current.Server.MapPath(System.Configuration.ConfigurationSettings.AppSettings["UnPath"])+";";
 		OleDbConnection myConnection=new OleDbConnection();
 		myConnection.ConnectionString=MyUnConn;
-		string mySql = "select top 360 * from Nt_ClickIn where UserID=? union select * from Nt_ClickOut where UserID=? order by Id desc";
+		string mySql="select top 360 * from Nt_ClickIn where UserID=? union select * from Nt_ClickOut where UserID=? order by Id desc";
 		OleDbDataAdapter myCommand=new OleDbDataAdapter(mySql,myConnection);
 		myCommand.SelectCommand.Parameters.AddWithValue("@UserID",Convert.ToInt32(UserID));
 		myCommand.SelectCommand.Parameters.AddWithValue("@UserID2",Convert.ToInt32(UserID));

@@ -102,7 +102,7 @@ namespace SeldeNo.user
 					{
 						cmd0.Connection.Close();
 						//添加用户
-						string mySql = "insert into Nt_Member (UserName,UserPass,UserPoint,Email,RegIp)";
+						string mySql="insert into Nt_Member (UserName,UserPass,UserPoint,Email,RegIp)";
 						mySql+=" values (?,?,"+sel_value+",?,?)";
 						OleDbCommand myCommand=new OleDbCommand(mySql,myConnection);
 						myCommand.Parameters.AddWithValue("@UserName",TextBox1.Text);

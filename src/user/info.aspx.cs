@@ -113,7 +113,7 @@ namespace SeldeNo.user
 			string user=Server.UrlDecode(Request.Cookies["NtMember"].Value);
 			string ReUrl=Request.ServerVariables["HTTP_REFERER"] ?? "info.aspx";
 			myConnection.ConnectionString=MyConn;
-			string sql = "update Nt_Info set AddTime=Now() where AddUser=? and Id = ?";
+			string sql="update Nt_Info set AddTime=Now() where AddUser=? and Id = ?";
 			OleDbCommand myCommand=new OleDbCommand(sql,myConnection);
 			myCommand.Parameters.AddWithValue("@AddUser",user??"");
 			myCommand.Parameters.AddWithValue("@Id",TheId);
@@ -129,7 +129,7 @@ namespace SeldeNo.user
 			string user=Server.UrlDecode(Request.Cookies["NtMember"].Value);
 			string ReUrl=Request.ServerVariables["HTTP_REFERER"] ?? "info.aspx";
 			myConnection.ConnectionString=MyConn;
-			string sql = "delete from Nt_Info where AddUser=? and Id = ?";
+			string sql="delete from Nt_Info where AddUser=? and Id = ?";
 			OleDbCommand myCommand=new OleDbCommand(sql,myConnection);
 			myCommand.Parameters.AddWithValue("@AddUser",user??"");
 			myCommand.Parameters.AddWithValue("@Id",TheId);
