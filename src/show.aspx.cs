@@ -33,11 +33,11 @@ public class show : System.Web.UI.Page
   public void ReadTemplet() {
     string TheId = NtConn.ReString(Request.QueryString["Id"]);
 
-    string ViewData = NtToHtml.ReadTemplate("../templets/top.htm",Encoding.GetEncoding("gb2312"));
-    string ViewData2 = NtToHtml.ReadTemplate("../templets/down.htm",Encoding.GetEncoding("gb2312"));
-    string ViewData3 = NtToHtml.ReadTemplate("../templets/show.htm",Encoding.GetEncoding("gb2312"));
-    ViewData3 = ViewData3.Replace("[$NT_Top$]",ViewData);
-    ViewData3 = ViewData3.Replace("[$NT_Down$]",ViewData2);
+    string TopTemplate = NtToHtml.ReadTemplate("../templets/top.htm",Encoding.GetEncoding("gb2312"));
+    string DownTemplate = NtToHtml.ReadTemplate("../templets/down.htm",Encoding.GetEncoding("gb2312"));
+    string ShowTemplate = NtToHtml.ReadTemplate("../templets/show.htm",Encoding.GetEncoding("gb2312"));
+    ShowTemplate = ShowTemplate.Replace("[$NT_Top$]",TopTemplate);
+    ShowTemplate = ShowTemplate.Replace("[$NT_Down$]",DownTemplate);
 
     myConnection.ConnectionString = MyConn;        
     string mySql = "select * from Nt_Info where Id=?";
@@ -46,35 +46,35 @@ public class show : System.Web.UI.Page
     myCommand.Connection.Open();
     OleDbDataReader myDataReader = myCommand.ExecuteReader();
     if(myDataReader.Read()) {
-      ViewData3 = ViewData3.Replace("[$NT_Title$]",myDataReader["Title"].ToString());
-      ViewData3 = ViewData3.Replace("[$NT_ClassName$]",HttpUtility.HtmlEncode(myDataReader["ClassName"].ToString()));
-      ViewData3 = ViewData3.Replace("[$NT_AddTime$]",myDataReader["AddTime"].ToString());
-      ViewData3 = ViewData3.Replace("[$NT_Views$]",myDataReader["Views"].ToString());
-      ViewData3 = ViewData3.Replace("[$NT_Digs$]",myDataReader["Digs"].ToString());
+      ShowTemplate = ShowTemplate.Replace("[$NT_Title$]",myDataReader["Title"].ToString());
+      ShowTemplate = ShowTemplate.Replace("[$NT_ClassName$]",HttpUtility.HtmlEncode(myDataReader["ClassName"].ToString()));
+      ShowTemplate = ShowTemplate.Replace("[$NT_AddTime$]",myDataReader["AddTime"].ToString());
+      ShowTemplate = ShowTemplate.Replace("[$NT_Views$]",myDataReader["Views"].ToString());
+      ShowTemplate = ShowTemplate.Replace("[$NT_Digs$]",myDataReader["Digs"].ToString());
       string PicPath = myDataReader["PicPath"].ToString();
       if (PicPath=="" || !IsWebPath(PicPath)) {
-        string ViewData4 = NtToHtml.ReadTemplate("../ads/show.htm",Encoding.GetEncoding("gb2312"));
-        ViewData3 = ViewData3.Replace("[$NT_PicPath$]",ViewData4);
+        string AdsStr = NtToHtml.ReadTemplate("../ads/show.htm",Encoding.GetEncoding("gb2312"));
+        ShowTemplate = ShowTemplate.Replace("[$NT_PicPath$]",AdsStr);
       }
       else {
         string PicUrl = HttpUtility.HtmlAttributeEncode(PicPath);
-        ViewData3 = ViewData3.Replace("[$NT_PicPath$]","<a href=\"" + PicUrl + "\" target='_blank'><img src=\"" + PicUrl + "\"></a>");
+        ShowTemplate = ShowTemplate.Replace("[$NT_PicPath$]","<a href=\"" + PicUrl + "\" target='_blank'><img src=\"" + PicUrl + "\"></a>");
       }
-      ViewData3 = ViewData3.Replace("[$NT_Content$]",myDataReader["Content"].ToString());
-      ViewData3 = ViewData3.Replace("[$NT_Contact$]",HttpUtility.HtmlEncode(myDataReader["Contact"].ToString()));
-      ViewData3 = ViewData3.Replace("[$NT_LxType$]",HttpUtility.HtmlEncode(myDataReader["LxType"].ToString()));
-      ViewData3 = ViewData3.Replace("[$NT_TheArea$]",HttpUtility.HtmlEncode(myDataReader["TheArea"].ToString()));
-      ViewData3 = ViewData3.Replace("[$NT_InfoID$]",myDataReader["Id"].ToString());
-      ViewData3 = ViewData3.Replace("[$NT_RelatedInfo$]",RelatedInfo(myDataReader["ClassID"].ToString()));
+      ShowTemplate = ShowTemplate.Replace("[$NT_Content$]",myDataReader["Content"].ToString());
+      ShowTemplate = ShowTemplate.Replace("[$NT_Contact$]",HttpUtility.HtmlEncode(myDataReader["Contact"].ToString()));
+      ShowTemplate = ShowTemplate.Replace("[$NT_LxType$]",HttpUtility.HtmlEncode(myDataReader["LxType"].ToString()));
+      ShowTemplate = ShowTemplate.Replace("[$NT_TheArea$]",HttpUtility.HtmlEncode(myDataReader["TheArea"].ToString()));
+      ShowTemplate = ShowTemplate.Replace("[$NT_InfoID$]",myDataReader["Id"].ToString());
+      ShowTemplate = ShowTemplate.Replace("[$NT_RelatedInfo$]",RelatedInfo(myDataReader["ClassID"].ToString()));
     }
     else {
       Response.Redirect("../index.aspx");
     }
     myCommand.Connection.Close();
 
-    ViewData3 = ViewData3.Replace("[$NT_ShowMsg$]",ShowMsg(TheId));
+    ShowTemplate = ShowTemplate.Replace("[$NT_ShowMsg$]",ShowMsg(TheId));
 
-    LiteralInfo.Text = NtConn.CopyRight(ViewData3);
+    LiteralInfo.Text = NtConn.CopyRight(ShowTemplate);
 
     //增加浏览次数
     AddViews(TheId);

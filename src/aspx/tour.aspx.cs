@@ -29,19 +29,19 @@ public class tour : System.Web.UI.Page
   public void ReadTemplet() {
     string keyword = Request.QueryString["t"];
     
-    string ViewData  = NtToHtml.ReadTemplate("../templets/top.htm",Encoding.GetEncoding("gb2312"));
-    string ViewData2 = NtToHtml.ReadTemplate("../templets/down.htm",Encoding.GetEncoding("gb2312"));
-    string ViewData3 = NtToHtml.ReadTemplate("../templets/tour.htm",Encoding.GetEncoding("gb2312"));
+    string TopTemplate  = NtToHtml.ReadTemplate("../templets/top.htm",Encoding.GetEncoding("gb2312"));
+    string DownTemplate = NtToHtml.ReadTemplate("../templets/down.htm",Encoding.GetEncoding("gb2312"));
+    string ListTemplate = NtToHtml.ReadTemplate("../templets/tour.htm",Encoding.GetEncoding("gb2312"));
     
-    ViewData3 = ViewData3.Replace("[$NT_ClassName$]",HttpUtility.HtmlEncode(keyword));
-    ViewData3 = ViewData3.Replace("[$NT_FreeAds$]",NtPublic.FreeAds());
-    ViewData3 = ViewData3.Replace("[$NT_Top$]",ViewData);
-    ViewData3 = ViewData3.Replace("[$NT_Down$]",ViewData2);
-    ViewData3 = ViewData3.Replace("[$NT_InfoList$]","NT_InfoList");
+    ListTemplate = ListTemplate.Replace("[$NT_ClassName$]",HttpUtility.HtmlEncode(keyword));
+    ListTemplate = ListTemplate.Replace("[$NT_FreeAds$]",NtPublic.FreeAds());
+    ListTemplate = ListTemplate.Replace("[$NT_Top$]",TopTemplate);
+    ListTemplate = ListTemplate.Replace("[$NT_Down$]",DownTemplate);
+    ListTemplate = ListTemplate.Replace("[$NT_InfoList$]","NT_InfoList");
 
-    string[] r = Regex.Split(ViewData3,"NT_InfoList",RegexOptions.IgnoreCase);
-    ViewData3 = r[0];
-    LiteralTop.Text = ViewData3;
+    string[] r = Regex.Split(ListTemplate,"NT_InfoList",RegexOptions.IgnoreCase);
+    ListTemplate = r[0];
+    LiteralTop.Text = ListTemplate;
     LiteralDown.Text = NtConn.CopyRight(r[1]);           
   }
 
