@@ -81,8 +81,8 @@ namespace SeldeNo.user
 					Session["CheckCode"]="";
 					//密码加密
 					string myPwd=PwdEncrypt(TextBox2.Text);
-					string sel_value="20";
-					string rvNote = Request.UserHostAddress;
+					string RegPoint="20";
+					string RegIp=Request.UserHostAddress;
 					//创建并打开连接
 					string MyConn=NtConn.GetConnString();
 					OleDbConnection myConnection=new OleDbConnection();
@@ -103,12 +103,12 @@ namespace SeldeNo.user
 						cmd0.Connection.Close();
 						//添加用户
 						string mySql="insert into Nt_Member (UserName,UserPass,UserPoint,Email,RegIp)";
-						mySql+=" values (?,?,"+sel_value+",?,?)";
+						mySql+=" values (?,?,"+RegPoint+",?,?)";
 						OleDbCommand myCommand=new OleDbCommand(mySql,myConnection);
 						myCommand.Parameters.AddWithValue("@UserName",TextBox1.Text);
 						myCommand.Parameters.AddWithValue("@UserPass",myPwd);
 						myCommand.Parameters.AddWithValue("@Email",TextBox4.Text);
-						myCommand.Parameters.AddWithValue("@RegIp",rvNote);
+						myCommand.Parameters.AddWithValue("@RegIp",RegIp);
 						myCommand.Connection.Open();
 						myCommand.ExecuteNonQuery();
 						myCommand.Connection.Close();

@@ -28,32 +28,32 @@ namespace SeldeNo.user
 		//用户信息
 		private void UserInfo()
 		{
-			string UserInfo="";
+			string InfoIds="";
 			string UserName=Server.UrlDecode(Request.Cookies["NtMember"].Value);
 			OleDbConnection myConnection=new OleDbConnection();
 			myConnection.ConnectionString=MyConn;
-			string MyCommand="select  * from Nt_Info where AddUser=? order by Id desc";
-			OleDbCommand Mycmd=new OleDbCommand(MyCommand,myConnection);
-			Mycmd.Parameters.AddWithValue("@AddUser",UserName);
-			Mycmd.Connection.Open();
-			OleDbDataReader rs=Mycmd.ExecuteReader();
+			string mySql="select  * from Nt_Info where AddUser=? order by Id desc";
+			OleDbCommand myCommand=new OleDbCommand(mySql,myConnection);
+			myCommand.Parameters.AddWithValue("@AddUser",UserName);
+			myCommand.Connection.Open();
+			OleDbDataReader rs=myCommand.ExecuteReader();
 			while(rs.Read())
 			{
-				UserInfo=UserInfo+rs["Id"].ToString()+",";
+				InfoIds=InfoIds+rs["Id"].ToString()+",";
 			}
-			Mycmd.Connection.Close();
-			if(UserInfo!="")
+			myCommand.Connection.Close();
+			if(InfoIds!="")
 			{
-				RepeaterDataBind(UserInfo.TrimEnd(','));
+				RepeaterDataBind(InfoIds.TrimEnd(','));
 			}
 		}
 		
-		private void RepeaterDataBind(string UserInfo)
+		private void RepeaterDataBind(string InfoIds)
 		{
 		string MyConn=NtConn.GetConnString();
 		OleDbConnection myConnection=new OleDbConnection();
 		myConnection.ConnectionString=MyConn;
-		string mySql="select * from Nt_ReInfo where InfoID in("+UserInfo+") order by Id desc";
+		string mySql="select * from Nt_ReInfo where InfoID in("+InfoIds+") order by Id desc";
 		OleDbDataAdapter myCommand=new OleDbDataAdapter(mySql,myConnection);
 		DataSet myDataSet=new DataSet();
 		myCommand.Fill(myDataSet);

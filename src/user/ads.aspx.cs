@@ -72,22 +72,22 @@ namespace SeldeNo.user
 		//===============================
 		private void Button1_Click(object sender, System.EventArgs e)
 		{
-			if ((TextBox1.Text).Length>=16)
+			if (TextBox1.Text.Length>=16)
 				Err.Text="标题不能超过15个字！";
-			else if ((TextBox2.Text).Length>=46)
+			else if (TextBox2.Text.Length>=46)
 				Err.Text="内容不能超过45个字！";
 			else
 			{
 				string user=Server.UrlDecode(Request.Cookies["NtMember"].Value);
-				string TheContext=TextBox2.Text.Replace(">","&gt;");
-				TheContext=TheContext.Replace("<","&lt;");
-				TheContext=TheContext.Replace("\r\n","");
+				string TheContent=TextBox2.Text.Replace(">","&gt;");
+				TheContent=TheContent.Replace("<","&lt;");
+				TheContent=TheContent.Replace("\r\n","");
 				//写数据
 				myConnection.ConnectionString=MyConn;
 				string	sql="update Nt_Member set AdsTitle=?,AdsContent=?,AdsUrl=?,AdsShTF=0 where UserName=?";
 				OleDbCommand myCommand=new OleDbCommand(sql,myConnection);
 				myCommand.Parameters.AddWithValue("@AdsTitle",TextBox1.Text);
-				myCommand.Parameters.AddWithValue("@AdsContent",TheContext);
+				myCommand.Parameters.AddWithValue("@AdsContent",TheContent);
 				myCommand.Parameters.AddWithValue("@AdsUrl",TextBox3.Text);
 				myCommand.Parameters.AddWithValue("@UserName",user??"");
 				myCommand.Connection.Open();

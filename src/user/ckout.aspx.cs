@@ -16,7 +16,7 @@ namespace SeldeNo.user
 		private void Page_Load(object sender, System.EventArgs e)
 		{
 			string UserID=Request.QueryString["id"];
-			if(!(UserID==null))
+			if(UserID!=null)
 			{
 				UserID=NtConn.ReString(UserID);
 				CheckIP(UserID);

@@ -91,7 +91,7 @@ namespace SeldeNo.user
 			else
 			{
 				//图片上传
-				string pat="";
+				string picPath="";
 				if (FilesToUp.Value!="")
 				{
 					string ext = Path.GetExtension(FilesToUp.PostedFile.FileName);//扩展名
@@ -102,21 +102,20 @@ namespace SeldeNo.user
 						return;//阻止程序继续执行
 					}
 					DateTime dt=DateTime.Now;
-					string tim="";
-					string path="";
-					path+=dt.Month.ToString("0#");//查询目录
-					tim=dt.Day.ToString("0#");
-					tim+=dt.Hour.ToString("0#");
-					tim+=dt.Minute.ToString("0#");
-					tim+=dt.Second.ToString("0#");
+					string fileName="";
+					string monthDir=dt.Month.ToString("0#");//查询目录
+					fileName=dt.Day.ToString("0#");
+					fileName+=dt.Hour.ToString("0#");
+					fileName+=dt.Minute.ToString("0#");
+					fileName+=dt.Second.ToString("0#");
 					//搜索文件夹
-					string dirUp = "../upload/"+path+"/";
+					string dirUp = "../upload/"+monthDir+"/";
 					if(!Directory.Exists(Server.MapPath(dirUp)))
 					{
 						Directory.CreateDirectory(Server.MapPath(dirUp));
 					}
 
-					dirUp=dirUp+tim+ext;
+					dirUp=dirUp+fileName+ext;
 					//搜索文件夹
 					string fullName=Server.MapPath(dirUp);
 					//判断文件是否选择
@@ -133,16 +132,16 @@ namespace SeldeNo.user
 							return;
 						}
 					}
-					pat = dirUp.Replace("../","");
+					picPath = dirUp.Replace("../","");
 				}
 				//写数据
 				string TheId = Request["Id"];
 				string user=Server.UrlDecode(Request.Cookies["NtMember"].Value);
-				string TheContext=NtPublic.ReWords(TextBox2.Text);
+				string TheContent=NtPublic.ReWords(TextBox2.Text);
 				string ip=Request.UserHostAddress;
 				myConnection.ConnectionString=MyConn;
 				string	sql="";
-				if (pat=="")
+				if (picPath=="")
 				{
 					sql="update Nt_Info set Title=?,Content=?";
 					sql=sql+",Contact=?,LxType=?";
@@ -156,9 +155,9 @@ namespace SeldeNo.user
 				}
 				OleDbCommand myCommand=new OleDbCommand(sql,myConnection);
 				myCommand.Parameters.AddWithValue("@Title",NtPublic.ReWords(TextBox1.Text));
-				if (pat!="")
-					myCommand.Parameters.AddWithValue("@PicPath",pat);
-				myCommand.Parameters.AddWithValue("@Content",TheContext??"");
+				if (picPath!="")
+					myCommand.Parameters.AddWithValue("@PicPath",picPath);
+				myCommand.Parameters.AddWithValue("@Content",TheContent??"");
 				myCommand.Parameters.AddWithValue("@Contact",TextBox3.Text);
 				myCommand.Parameters.AddWithValue("@LxType",TextBox4.Text);
 				myCommand.Parameters.AddWithValue("@AddIp",ip??"");

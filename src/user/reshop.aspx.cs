@@ -32,8 +32,7 @@ namespace SeldeNo.user
 			System.Data.OleDb.OleDbCommand myCommand = new System.Data.OleDb.OleDbCommand(mySql,myConnection);
 			myCommand.Parameters.Add(new System.Data.OleDb.OleDbParameter("@AddUser", UserName));
 			myCommand.Connection.Open();
-			System.Data.OleDb.OleDbDataReader myDataReader;
-			myDataReader = myCommand.ExecuteReader();
+			System.Data.OleDb.OleDbDataReader myDataReader = myCommand.ExecuteReader();
 			while(myDataReader.Read())
 			{
 				sPs = sPs + myDataReader["Id"].ToString()+",";

@@ -24,8 +24,8 @@ namespace SeldeNo.user
 		
 		private void Page_Load(object sender, System.EventArgs e)
 		{
-			string show = Request["act"] ;
-			if (show =="ok")
+			string act = Request["act"] ;
+			if (act =="ok")
 			{
 				Response.Write ("<script language='javascript'>parent.location.reload()</script>");
 				Response.End () ; 
@@ -74,8 +74,7 @@ namespace SeldeNo.user
 					System.Data.OleDb.OleDbCommand myCommand = new System.Data.OleDb.OleDbCommand(mySql,myConnection);
 					myCommand.Parameters.Add(new System.Data.OleDb.OleDbParameter("@UserName", TextBox1.Text));
 					myCommand.Connection.Open();
-					System.Data.OleDb.OleDbDataReader myDataReader;
-					myDataReader = myCommand.ExecuteReader();
+					System.Data.OleDb.OleDbDataReader myDataReader = myCommand.ExecuteReader();
 					if(myDataReader.Read())
 					{
 						if (myDataReader["UserPass"].ToString() == pwd)

@@ -30,8 +30,7 @@ namespace SeldeNo.user
 			System.Data.OleDb.OleDbCommand myCommand = new System.Data.OleDb.OleDbCommand(mySql,Conn);
 			myCommand.Parameters.Add(new System.Data.OleDb.OleDbParameter("@UserID", Convert.ToInt32(UserID)));
 			myCommand.Connection.Open();
-			System.Data.OleDb.OleDbDataReader myDataReader;
-			myDataReader = myCommand.ExecuteReader();
+			System.Data.OleDb.OleDbDataReader myDataReader = myCommand.ExecuteReader();
 			if(myDataReader.Read())
 			{
 				string sIP=myDataReader["ClickIP"].ToString();
