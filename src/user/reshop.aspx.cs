@@ -24,7 +24,7 @@ namespace SeldeNo.user
 		}
 		private void UserInfo()
 		{
-			string sPs ="";
+			string InfoIds ="";
 			string UserName = Server.UrlDecode(Request.Cookies["NtMember"].Value);
 			System.Data.OleDb.OleDbConnection myConnection = new System.Data.OleDb.OleDbConnection();
 			myConnection.ConnectionString = MyConn;
@@ -35,20 +35,20 @@ namespace SeldeNo.user
 			System.Data.OleDb.OleDbDataReader myDataReader = myCommand.ExecuteReader();
 			while(myDataReader.Read())
 			{
-				sPs = sPs + myDataReader["Id"].ToString()+",";
+				InfoIds = InfoIds + myDataReader["Id"].ToString()+",";
 			}
 			myCommand.Connection.Close();
-			if (sPs != "")
+			if (InfoIds != "")
 			{
-				RepeaterDataBind (sPs.TrimEnd(','));
+				RepeaterDataBind (InfoIds.TrimEnd(','));
 			}
 		}
-		private void RepeaterDataBind(string UserInfo)
+		private void RepeaterDataBind(string InfoIds)
 		{	
 			string mc = SeldeNo.NtConn.GetConnString();
 			System.Data.OleDb.OleDbConnection myConnection = new System.Data.OleDb.OleDbConnection();
 			myConnection.ConnectionString = mc ;
-			string mySql ="select * from Nt_ReShop where InfoID in("+UserInfo+") order by Id desc";
+			string mySql ="select * from Nt_ReShop where InfoID in("+InfoIds+") order by Id desc";
 			System.Data.OleDb.OleDbDataAdapter myCommand = new System.Data.OleDb.OleDbDataAdapter(mySql,myConnection);
 			DataSet myDataSet = new DataSet();
 			myCommand.Fill(myDataSet);

@@ -84,7 +84,7 @@ namespace SeldeNo.user
 	}
 	public void ResetTime()
 	{
-		string  UserId = Request["Id"] ;
+		string  TheId = Request["Id"] ;
 		string UserName = Server.UrlDecode(Request.Cookies["NtMember"].Value) ;	
 		string UpUrl = Request.ServerVariables["HTTP_REFERER"] ?? "shop.aspx" ; 
 
@@ -93,7 +93,7 @@ namespace SeldeNo.user
 		string mySql = "update Nt_Shop set AddTime=Now() where AddUser=? and Id = ?";
 		System.Data.OleDb.OleDbCommand myCommand  = new System.Data.OleDb.OleDbCommand(mySql,myConnection);
 		myCommand.Parameters.Add(new System.Data.OleDb.OleDbParameter("@AddUser", UserName));
-		myCommand.Parameters.Add(new System.Data.OleDb.OleDbParameter("@Id", Convert.ToInt32(UserId)));
+		myCommand.Parameters.Add(new System.Data.OleDb.OleDbParameter("@Id", Convert.ToInt32(TheId)));
 		myCommand.Connection.Open();
 		myCommand.ExecuteNonQuery();
 		myCommand.Connection.Close();		
@@ -101,14 +101,14 @@ namespace SeldeNo.user
 	}
 	public void DelInfo()
 	{
-		string  UserId = Request["Id"] ;
+		string  TheId = Request["Id"] ;
 		string UserName = Server.UrlDecode(Request.Cookies["NtMember"].Value) ; 
 		string UpUrl = Request.ServerVariables["HTTP_REFERER"] ?? "shop.aspx" ; 
 		myConnection.ConnectionString = MyConn ;
 		string mySql ="delete from Nt_Shop where AddUser=? and Id = ?";
 			System.Data.OleDb.OleDbCommand myCommand  = new System.Data.OleDb.OleDbCommand(mySql,myConnection);
 			myCommand.Parameters.Add(new System.Data.OleDb.OleDbParameter("@AddUser", UserName));
-			myCommand.Parameters.Add(new System.Data.OleDb.OleDbParameter("@Id", Convert.ToInt32(UserId)));
+			myCommand.Parameters.Add(new System.Data.OleDb.OleDbParameter("@Id", Convert.ToInt32(TheId)));
 			myCommand.Connection.Open();
 			myCommand.ExecuteNonQuery();
 			myCommand.Connection.Close();
