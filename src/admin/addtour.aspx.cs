@@ -99,9 +99,8 @@ namespace SeldeNo.admin
 
 				//用来生成文件名
 				DateTime DT=System.DateTime.Now;
-				string fileName="";
 				string monthDir=DT.Month.ToString("0#");
-				fileName=DT.Day.ToString("0#");
+				string fileName=DT.Day.ToString("0#");
 				fileName+=DT.Hour.ToString("0#");
 				fileName+=DT.Minute.ToString("0#");
 				fileName+=DT.Second.ToString("0#");

@@ -219,9 +219,8 @@ namespace SeldeNo.admin
 					return; 
 				}
 				DateTime myTime=DateTime.Now;
-				string fileName="";
 				string monthDir=myTime.Month.ToString("0#");
-				fileName=myTime.Day.ToString("0#");
+				string fileName=myTime.Day.ToString("0#");
 				fileName+=myTime.Hour.ToString("0#");
 				fileName+=myTime.Minute.ToString("0#");
 				fileName+=myTime.Second.ToString("0#");

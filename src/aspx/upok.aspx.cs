@@ -35,9 +35,8 @@ namespace SeldeNo.aspx
 				else
 				{
 					DateTime dt=DateTime.Now;
-					string fileName="";
 					string monthDir=dt.Month.ToString("0#");//查询目录
-					fileName=dt.Day.ToString("0#");
+					string fileName=dt.Day.ToString("0#");
 					fileName+=dt.Hour.ToString("0#");
 					fileName+=dt.Minute.ToString("0#");
 					fileName+=dt.Second.ToString("0#");

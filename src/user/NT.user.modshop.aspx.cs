@@ -83,9 +83,8 @@ namespace SeldeNo.user
 				}
 				//按日期生成文件夹和文件名
 				DateTime dt=System.DateTime.Now;
-				string fileName="";
 				string monthDir=dt.Month.ToString("0#");
-				fileName=dt.Day.ToString("0#");
+				string fileName=dt.Day.ToString("0#");
 				fileName+=dt.Hour.ToString("0#");
 				fileName+=dt.Minute.ToString("0#");
 				fileName+=dt.Second.ToString("0#");

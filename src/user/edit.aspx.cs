@@ -102,9 +102,8 @@ namespace SeldeNo.user
 						return;//阻止程序继续执行
 					}
 					DateTime dt=DateTime.Now;
-					string fileName="";
 					string monthDir=dt.Month.ToString("0#");//查询目录
-					fileName=dt.Day.ToString("0#");
+					string fileName=dt.Day.ToString("0#");
 					fileName+=dt.Hour.ToString("0#");
 					fileName+=dt.Minute.ToString("0#");
 					fileName+=dt.Second.ToString("0#");
